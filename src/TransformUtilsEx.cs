@@ -1,0 +1,71 @@
+using CameraWork;
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Transform拡張用クラス
+/// </summary>
+public class TransformUtilsEx
+{
+    /// <summary>
+    /// Turns two world positions into cylinder coordinates around the pivot: height, radius and
+    /// angle in radians. The angle is measured from the pivot's right axis.
+    /// </summary>
+    public static RotationValue GetRotationValue(Transform pivotTr, Vector3 fromPos, Vector3 toPos, bool isClockwise)
+    {
+        /// fromPos
+        var fromY = fromPos.y;
+
+        var tmpPivotPos = pivotTr.position;
+        tmpPivotPos.y = fromY;
+        var fromR = Vector3.Distance(tmpPivotPos, fromPos);
+
+        var fromAngle = Vector3.Angle(pivotTr.right, (new Vector3(fromPos.x, 0f, fromPos.z) - pivotTr.position).normalized);
+        if (!IsPosInFrontOfFocusTr(pivotTr, fromPos))
+        {
+            // Vector3.Angle only returns values from 0 to 180. Points behind the pivot are
+            // mirrored to 180–360 so the full circle can be told apart.
+            fromAngle = 360 - fromAngle;
+        }
+
+        /// toPos
+        var toY = toPos.y;
+
+        var tmpPivotPos2 = pivotTr.position;
+        tmpPivotPos2.y = toY;
+        var toR = Vector3.Distance(tmpPivotPos2, toPos);
+
+        var toAngle = Vector3.Angle(pivotTr.right, (new Vector3(toPos.x, 0f, toPos.z) - pivotTr.position).normalized);
+        if (!IsPosInFrontOfFocusTr(pivotTr, toPos))
+        {
+            toAngle = 360 - toAngle;
+        }
+
+        // Unwraps the angles so the lerp runs in the chosen direction. For example, from 300° to
+        // 30° counter-clockwise turns toAngle into 390°, which gives a 90° sweep.
+        if (fromAngle > toAngle && !isClockwise)
+        {
+            toAngle += 360f;
+        }
+        if (toAngle > fromAngle && isClockwise)
+        {
+            fromAngle += 360f;
+        }
+
+        return new RotationValue()
+        {
+            fromY = fromY,
+            toY = toY,
+            fromR = fromR,
+            toR = toR,
+            fromAngle = fromAngle * Mathf.PI / 180,
+            toAngle = toAngle * Mathf.PI / 180
+        };
+    }
+
+    public static bool IsPosInFrontOfFocusTr(Transform pivotTr, Vector3 pos)
+    {
+        var localForwardPos = pivotTr.InverseTransformPoint(pos);
+        return localForwardPos.z > 0f;
+    }
+}
