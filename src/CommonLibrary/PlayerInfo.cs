@@ -409,6 +409,19 @@ namespace CommonLibrary
         }
 
         /// <summary>
+        /// 結晶を消費する（正の数を渡す）
+        /// </summary>
+        public void UseCrystal(int quantity)
+        {
+            CrystalCount -= quantity;
+
+            if (CrystalCount < 0)
+            {
+                CrystalCount = 0;
+            }
+        }
+
+        /// <summary>
         /// This adds its argument, so callers must pass a negative amount to spend. There is no cap
         /// and no check against going negative.
         /// </summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UniRx.Triggers;
 
 namespace Lorvolin {
     /// <summary>

@@ -1,10 +1,8 @@
 using Lorvolin.Master;
 using UnityEngine;
 using CommonLibrary;
-using CommonLibrary.ModalText;
 using UniRx;
 using Unity.Linq;
-using ChaseChance.JapComicFont;
 using UnityEngine.UI;
 
 namespace Lorvolin

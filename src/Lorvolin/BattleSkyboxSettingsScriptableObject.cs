@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Funly.SkyStudio;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.PostProcessing;
 
 namespace Lorvolin

@@ -66,7 +66,7 @@ namespace Lorvolin
             }
 
 			// ボタンを押したらコールバックを呼ぶようにする
-			button.OnClickAsObservableWithTime(delayTimeForSE: 0.5f)
+			button.OnClickAsObservableWithTime(intervalSeconds: 0.5f)
 		        .Subscribe(_ =>
                 {
                     onButtonClicked(charaId, charaType);

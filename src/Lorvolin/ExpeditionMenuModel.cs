@@ -1,4 +1,3 @@
-using BattleCharaBuffLibrary;
 using CommonLibrary;
 using Lorvolin.Master;
 using System;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BattleCharaBuffLibrary;
 using CommonLibrary;
 using Lorvolin.Master;
 using UnityEngine;

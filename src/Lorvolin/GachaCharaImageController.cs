@@ -1,4 +1,3 @@
-using BattleCharaBuffLibrary;
 using UniRx;
 using UniRx.Triggers;
 using Unity.Linq;

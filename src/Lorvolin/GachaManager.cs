@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using CommonLibrary;
-using CommonLibrary.Texts;
 using UniRx;
 using UnityEngine.SceneManagement;
 using Lorvolin.Master;
 using Unity.Linq;
 using UnityEngine.UI;
-using ChaseChance.JapComicFont;
 
 namespace Lorvolin
 {

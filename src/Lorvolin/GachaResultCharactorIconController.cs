@@ -2,7 +2,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using CommonLibrary;
-using CommonLibrary.Texts;
 using Lorvolin.Master;
 
 namespace Lorvolin

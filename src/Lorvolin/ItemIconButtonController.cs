@@ -38,23 +38,23 @@ namespace Lorvolin
 		/// <summary>
 		/// 依頼に必要なアイテムとして情報取得と表示
 		/// </summary>
-		public void SetUpAsRequiredItem(Sprite iconSprite, int requiredQuantity, int ownedQuantity, Action onCompleted)
+		public void SetUpAsRequiredItem(Sprite icon, int requiredCount, int hasCount, Action onClicked)
 		{
-			this.iconImage.sprite = iconSprite;
+			this.iconImage.sprite = icon;
 
-			string owenedQuantityStr = ownedQuantity.ToString();
+			string owenedQuantityStr = hasCount.ToString();
 			// Quantities that fall short of the requirement are shown in red using rich-text color
 			// tags, for example "<color=red>1</color>/3".
-			bool isInvalid = ownedQuantity < requiredQuantity;
+			bool isInvalid = hasCount < requiredCount;
 			if (isInvalid)
 			{
-				owenedQuantityStr = string.Format("<color=red>{0}</color>", ownedQuantity);
+				owenedQuantityStr = string.Format("<color=red>{0}</color>", hasCount);
 			}
-			this.quantityText.text = string.Format("{0}/{1}", owenedQuantityStr, requiredQuantity);
+			this.quantityText.text = string.Format("{0}/{1}", owenedQuantityStr, requiredCount);
 
 			this.button.OnClickAsObservableWithTime(0.5f).Subscribe(_ =>
 			{
-				onCompleted();
+				onClicked();
 				SoundEffectManager.Instance.PlayOkButtonSound();
 			});
 		}

@@ -1,13 +1,10 @@
 using UnityEngine;
 using CommonLibrary;
-using CommonLibrary.Texts;
 using UniRx;
 using UnityEngine.SceneManagement;
 using Lorvolin.Master;
 using Unity.Linq;
-using ChaseChance.JapComicFont;
 using UnityEngine.UI;
-using CommonLibrary.ModalText;
 using DG.Tweening;
 
 namespace Lorvolin

@@ -18,10 +18,10 @@ namespace Lorvolin
         [SerializeField]
         HyphenationJpn descriptionText;
 
-        public void SetUp(string name, Sprite itemIconSprite, int quantity, string description)
+        public void SetUp(string title, Sprite icon, int quantity, string description)
         {
-            itemNameText.text = name;
-            itemIconImage.sprite = itemIconSprite;
+            itemNameText.text = title;
+            itemIconImage.sprite = icon;
             itemQuantityText.text = string.Format("x{0}", quantity);
             // The description goes through HyphenationJpn rather than a plain Text.
             descriptionText.SetText(description);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CommonLibrary;
-using CommonLibrary.Texts;
 using UniRx;
 using UnityEngine.SceneManagement;
 using Lorvolin.Master;

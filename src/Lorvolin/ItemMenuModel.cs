@@ -3,7 +3,6 @@ using UnityEngine;
 using UniRx;
 using CommonLibrary;
 using Lorvolin.Master;
-using Cysharp.Threading.Tasks;
 
 namespace Lorvolin
 {

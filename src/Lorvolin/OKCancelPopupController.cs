@@ -43,11 +43,11 @@ namespace Lorvolin
         /// <summary>
         /// Sets the button labels before delegating; the shorter overload leaves the prefab labels.
         /// </summary>
-        public void SetUp(string title, string message, string okString, string cancelString, System.Action onOKButtonClicked, bool hideAutomatically = true)
+        public void SetUp(string caption, string message, string yesButtonText, string noButtonText, System.Action onYesButtonClicked, bool raiseEventWhenYesButtonClicked = true)
         {
-            okButtonText.text = okString;
-            cancelButtonText.text = cancelString;
-            SetUp(title, message, onOKButtonClicked, hideAutomatically);
+            okButtonText.text = yesButtonText;
+            cancelButtonText.text = noButtonText;
+            SetUp(caption, message, onYesButtonClicked, raiseEventWhenYesButtonClicked);
         }
     }
 }

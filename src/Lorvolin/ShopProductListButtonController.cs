@@ -77,7 +77,7 @@ namespace Lorvolin
                             // Only BattleChara and SupportChara reach this branch, so anything
                             // that isn't BattleChara is treated as Support.
                             var charaType = (shopProduct.ProductType == (int)ProductType.BattleChara)
-                        ? CharaType.Battle : CharaType.Support;
+                        ? CharaType.BattleChara : CharaType.SupportChara;
                             PopupManager.Instance.CharaInfoPopupController.SetUp(
                             charaType,
                             shopProduct.ProductId);

@@ -512,10 +512,10 @@ namespace Sample
 
         void Pinch()
         {
-            UniRx.IObservable<float> distanceObservable = this.UpdateAsObservable()
+            IObservable<float> distanceObservable = this.UpdateAsObservable()
                 .Select(_ => CommonLibrary.InputManager.DoubleDistance);
 
-            UniRx.IObservable<Unit> whenFingerOff = this.UpdateAsObservable()
+            IObservable<Unit> whenFingerOff = this.UpdateAsObservable()
                 .Where(_ => !CommonLibrary.InputManager.IsDoubleTap);
 
             distanceObservable

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine.SceneManagement;

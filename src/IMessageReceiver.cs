@@ -1,0 +1,9 @@
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// ExecuteEventsで送られるメッセージを受け取る
+/// </summary>
+public interface IMessageReceiver : IEventSystemHandler
+{
+	void OnReceived();
+}
