@@ -1,6 +1,9 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using CameraWork;
+using UnityEngine.PostProcessing;
+using UnityStandardAssets.ImageEffects;
+using CommonLibrary;
 using Lorvolin;
 
 namespace Host
@@ -17,9 +20,26 @@ namespace Host
 				typeof(InBattleBonusManager), typeof(CameraWorkExecutor), typeof(BattleCameraController), typeof(BattleSkyboxManager),
 				typeof(BattleFieldManager), typeof(ImageCaptureManager))
 				.Length("BattleManager.directionalLights", 1)
-				.Setup(MainCamera);
+				.Setup(MainCamera)
+				.Setup(roots => roots[0].AddComponent<PostProcessingBehaviour>())
+				.Setup(roots => roots[0].AddComponent<SunShafts>())
+				.Set("BattleSkyboxManager", "skyboxSettings", "BattleSkyboxSettings")
+				.Link("CameraWorkExecutor", "cameraTr", "Main Camera")
+				.Link("CameraWorkExecutor", "cameraPosTr", "BattleCameraController/cameraPositionTr")
+				.Link("CameraWorkExecutor", "cameraAimTr", "BattleCameraController/cameraAimTr")
+				.Link("BattleCharaManager", "mainCameraTr", "Main Camera")
+				.Link("BattleCameraController", "playersTr", "BattleCharaManager")
+				.Link("BattleCameraController", "player1Tr", "BattleCharaManager/charaHolder1Tr")
+				.Link("BattleCameraController", "player2Tr", "BattleCharaManager/charaHolder2Tr")
+				.Link("BattleCameraController", "enemiesTr", "EnemyManager/enemyHolderTr")
+				.Setup(BattleLayout);
 			SceneManager.Register("BattleUI", typeof(BattleUIManager))
+				.Set("BattleUIManager/skillButtonController1", "attackType", BattleAttackType.Skill)
+				.Set("BattleUIManager/skillButtonController2", "attackType", BattleAttackType.Skill)
+				.Set("BattleUIManager/specialSkillButtonController1", "attackType", BattleAttackType.SpecialSkill)
+				.Set("BattleUIManager/specialSkillButtonController2", "attackType", BattleAttackType.SpecialSkill)
 				.Length("DamageImageController.numberImageArray", 7)
+				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3);
 			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
@@ -35,6 +55,17 @@ namespace Host
 			SceneManager.Register("BattleUISampleScene", typeof(Sample.SampleBattleUIManager));
 			SceneManager.Register("Scene1", typeof(Camera), typeof(Sample.Scene1Manager)).Setup(MainCamera);
 			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager));
+		}
+
+		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>
+		static void BattleLayout(GameObject[] roots)
+		{
+			var rig = SceneDefinition.Find(roots, "BattleCameraController").transform;
+			roots[0].transform.SetParent(rig, false);
+			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder1Tr").transform.localPosition = new Vector3(-0.7f, 0f, 0f);
+			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
+			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
+			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

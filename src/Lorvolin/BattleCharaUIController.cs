@@ -9,16 +9,22 @@ using DG.Tweening;
 namespace Lorvolin
 {
     /// <summary>
-    /// Placeholder whose SetUp and UpdateInfo have empty bodies, so calls to them change nothing.
+    /// 戦闘中キャラのパネル（名前とレベル）
     /// </summary>
     public class BattleCharaUIController : MonoBehaviour
     {
+        [SerializeField] Text nameText;
+        [SerializeField] Text lvText;
+
         public void SetUp(BattleCharaOwnData charaData)
         {
+            nameText.text = MasterDataManager.Instance.GetBattleCharaMasterById(charaData.Id).Name;
+            UpdateInfo(charaData);
         }
 
         public void UpdateInfo(BattleCharaOwnData charaData)
         {
+            lvText.text = string.Format("Lv{0}", charaData.Lv);
         }
     }
 }

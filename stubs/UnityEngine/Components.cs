@@ -28,7 +28,8 @@ namespace UnityEngine
 		public bool loop { get { return false; } }
 		public int shortNameHash { get { return Animator.StringToHash(state); } }
 		public int fullPathHash { get { return Animator.StringToHash("Base Layer." + state); } }
-		public bool IsName(string name) { return name == state || name == "Base Layer." + state; }
+		/// <summary> 既定の状態（入口の状態名は分からない）はどの名前にも当たる </summary>
+		public bool IsName(string name) { return state == "" || name == state || name == "Base Layer." + state; }
 		public bool IsTag(string tag) { return false; }
 	}
 

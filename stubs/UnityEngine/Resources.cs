@@ -44,12 +44,23 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				var go = GameObject.CreateAsset(leaf);
+				if (SceneManagement.FieldFiller.IsUi(type)) go.AddComponent<RectTransform>();
 				var c = go.GetComponent(type) ?? go.AddComponent(type);
-				if (json.HasValue) JsonReader.Apply(json.Value, c);
+				SceneManagement.FieldFiller.Dress(c);
+				if (json.HasValue)
+				{
+					Build(go, json.Value);
+					JsonReader.Apply(json.Value, c);
+				}
 				SceneManagement.FieldFiller.FillAsset(c);
 				return c;
 			}
-			if (type == typeof(GameObject) || type == typeof(Object)) return GameObject.CreateAsset(leaf);
+			if (type == typeof(GameObject) || type == typeof(Object))
+			{
+				var asset = GameObject.CreateAsset(leaf);
+				if (json.HasValue) Build(asset, json.Value);
+				return asset;
+			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				var so = ScriptableObject.CreateInstance(type);
@@ -59,6 +70,28 @@ namespace UnityEngine
 				return so;
 			}
 			return Placeholder(type, leaf);
+		}
+
+		/// <summary> プレハブの構成："$components"（型名）と "$children"（"$name" を持つ入れ子） </summary>
+		static void Build(GameObject go, JsonElement json)
+		{
+			if (json.TryGetProperty("$components", out var comps))
+			{
+				foreach (var n in comps.EnumerateArray())
+				{
+					var t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(x => x.FullName == n.GetString() || x.Name == n.GetString());
+					if (go.GetComponent(t) == null) go.AddComponent(t);
+				}
+			}
+			if (json.TryGetProperty("$children", out var children))
+			{
+				foreach (var ch in children.EnumerateArray())
+				{
+					var child = new GameObject(ch.GetProperty("$name").GetString());
+					child.transform.SetParent(go.transform, false);
+					Build(child, ch);
+				}
+			}
 		}
 
 		/// <summary> アート資産の空のプレースホルダ </summary>

@@ -46,6 +46,7 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, Transform parent, bool worldStays)
 		{
+			if (original is Material m) return new Material(m);
 			if (original is ScriptableObject so)
 			{
 				var copy = (ScriptableObject)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(so, null);
@@ -238,6 +239,59 @@ namespace UnityEngine.SceneManagement
 
 		/// <summary> 構築後の追加設定（タグなど） </summary>
 		public SceneDefinition Setup(Action<GameObject[]> action) { SetupAction += action; return this; }
+
+		/// <summary> シーン内のパス（先頭はルートの名前）のオブジェクト </summary>
+		public static GameObject Find(GameObject[] roots, string path)
+		{
+			var parts = path.Split('/');
+			var t = roots.First(r => r.name == parts[0]).transform;
+			foreach (var p in parts.Skip(1)) t = t.Find(p);
+			return t.gameObject;
+		}
+
+		/// <summary> シーンファイルが持つ参照：フィールドをシーン内の別のオブジェクト（その型のコンポーネント）に向ける </summary>
+		public SceneDefinition Link(string path, string field, string targetPath)
+		{
+			SetupAction += roots =>
+			{
+				var target = Find(roots, targetPath);
+				foreach (var c in Find(roots, path).GetComponents<Component>())
+				{
+					var f = Serializer.SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == field);
+					if (f == null) continue;
+					f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)(target.GetComponent(f.FieldType) ?? target.AddComponent(f.FieldType)));
+					return;
+				}
+				throw new ArgumentException("no field " + field + " at " + path);
+			};
+			return this;
+		}
+
+		/// <summary> シーンファイルが持つ値：パスのオブジェクトのフィールドに入れる（アセットは Resources のパス） </summary>
+		public SceneDefinition Set(string path, string field, object value)
+		{
+			SetupAction += roots =>
+			{
+				var t = Find(roots, path).transform;
+				foreach (var c in t.gameObject.GetComponents<Component>())
+				{
+					var f = Serializer.SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == field);
+					if (f == null) continue;
+					var ft = f.FieldType;
+					if (Serializer.IsListType(ft) && value is string[] paths)
+					{
+						var list = (IList)Serializer.NewList(ft, paths.Length);
+						for (int i = 0; i < paths.Length; i++) list[i] = Resources.Load(paths[i], Serializer.ElementType(ft));
+						f.SetValue(c, list);
+					}
+					else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Resources.Load((string)value, ft));
+					else f.SetValue(c, ft.IsEnum ? Enum.ToObject(ft, Convert.ToInt64(value)) : Convert.ChangeType(value, ft));
+					return;
+				}
+				throw new ArgumentException("no field " + field + " at " + path);
+			};
+			return this;
+		}
 	}
 
 	public struct Scene
@@ -391,6 +445,7 @@ namespace UnityEngine.SceneManagement
 			var roots = def.Roots.Select(t =>
 			{
 				var go = GameObject.CreateAsset(t.Name);
+				if (FieldFiller.IsUi(t)) go.AddComponent<RectTransform>();
 				go.AddComponent(t);
 				return go;
 			}).ToArray();
@@ -399,7 +454,7 @@ namespace UnityEngine.SceneManagement
 			def.SetupAction?.Invoke(roots);
 			Add(data);
 			if (mode == LoadSceneMode.Single || active == null) active = data;
-			foreach (var go in roots) go.MoveToScene(data);
+			foreach (var go in roots.Where(g => g.transform.parent == null)) go.MoveToScene(data);
 			return data;
 		}
 	}
@@ -427,11 +482,12 @@ namespace UnityEngine.SceneManagement
 				else if (Serializer.IsListType(ft))
 				{
 					var et = Serializer.ElementType(ft);
-					if (!typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject)) continue;
+					if (!typeof(Object).IsAssignableFrom(et)) continue;
 					int n = 0;
 					if (!Lengths.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n)) continue;
 					var list = (IList)Serializer.NewList(ft, n);
-					for (int i = 0; i < n; i++) list[i] = Make(f.Name + i, et, c, def, roots, depth);
+					bool asset = !typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject);
+					for (int i = 0; i < n; i++) list[i] = asset ? Resources.Placeholder(et, f.Name + i) : Make(f.Name + i, et, c, def, roots, depth);
 					f.SetValue(c, list);
 				}
 			}
@@ -442,12 +498,29 @@ namespace UnityEngine.SceneManagement
 			bool prefab = name.EndsWith("Prefab");
 			var go = prefab ? GameObject.CreateAsset(name) : new GameObject(name);
 			if (!prefab) go.transform.SetParent(owner.transform, false);
-			if ((owner.transform is RectTransform || type == typeof(RectTransform)) && !(go.transform is RectTransform)) go.AddComponent<RectTransform>();
+			if ((owner.transform is RectTransform || IsUi(type)) && !(go.transform is RectTransform)) go.AddComponent<RectTransform>();
 			if (type == typeof(GameObject)) return go;
 			if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) type = Concrete(type);
 			var comp = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
+			Dress(comp);
 			Fill(comp, def, roots, depth + 1);
 			return comp;
+		}
+
+		/// <summary> UI の部品か：UI の型、または UI の部品をフィールドに持つスクリプト </summary>
+		internal static bool IsUi(Type type)
+		{
+			bool ui(Type t) => typeof(RectTransform).IsAssignableFrom(t) || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(t) || t == typeof(UnityEngine.UI.Canvas);
+			if (ui(type)) return true;
+			if (!typeof(MonoBehaviour).IsAssignableFrom(type) || type.Assembly == typeof(Object).Assembly) return false;
+			return Serializer.SerializedFields(type).Any(f => ui(Serializer.IsListType(f.FieldType) ? Serializer.ElementType(f.FieldType) : f.FieldType));
+		}
+
+		/// <summary> ゲームのスクリプトを持つオブジェクトには、シーンやプレハブと同じくアニメーターを持たせる </summary>
+		internal static void Dress(Component c)
+		{
+			var t = c.GetType();
+			if (c is MonoBehaviour && t.Assembly != typeof(Object).Assembly && !(t.Namespace ?? "").StartsWith("UniRx") && c.gameObject.GetComponent<Animator>() == null) c.gameObject.AddComponent<Animator>();
 		}
 
 		static Type Concrete(Type type)
