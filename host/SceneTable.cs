@@ -10,7 +10,8 @@ namespace Host
 	{
 		public static void Register()
 		{
-			SceneManager.Register("Boot", typeof(BootManageer));
+			SceneManager.Register("Boot", typeof(BootManageer))
+				.With(typeof(PopupControllerBase), typeof(Animator));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
 			SceneManager.Register("Battle", typeof(Camera), typeof(BattleManager), typeof(BattleCharaManager), typeof(EnemyManager),
