@@ -13,8 +13,7 @@ namespace Host
 	{
 		public static void Register()
 		{
-			SceneManager.Register("Boot", typeof(BootManageer))
-				.With(typeof(PopupControllerBase), typeof(Animator));
+			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
 			SceneManager.Register("Battle", typeof(Camera), typeof(BattleManager), typeof(BattleCharaManager), typeof(EnemyManager),

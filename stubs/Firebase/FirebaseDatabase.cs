@@ -1,4 +1,4 @@
-// Stand-in for Firebase Realtime Database (Firebase.Database): a local tree kept as JSON files under Application.persistentDataPath/firebase.
+// Stand-in for Firebase Realtime Database (Firebase.Database): a local tree kept as JSON files under Application.persistentDataPath/firebase, or the folder named by FIREBASE_DATA_DIR.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -134,7 +134,7 @@ namespace Firebase.Database
 		// Continuations may run on pool threads, so one read or write at a time.
 		static readonly object gate = new object();
 
-		static string Root => Path.Combine(Application.persistentDataPath, "firebase");
+		static string Root => Environment.GetEnvironmentVariable("FIREBASE_DATA_DIR") is string dir && dir.Length > 0 ? dir : Path.Combine(Application.persistentDataPath, "firebase");
 
 		/// <summary>The keys of a path; a key with '.', '#', '$', '[' or ']' is refused, as Firebase does.</summary>
 		internal static string[] Split(string path)

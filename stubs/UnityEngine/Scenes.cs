@@ -237,9 +237,6 @@ namespace UnityEngine.SceneManagement
 		/// <summary> "型名.フィールド名" の配列・リストの長さ（プレハブにも効く） </summary>
 		public SceneDefinition Length(string typeAndField, int length) { FieldFiller.Lengths[typeAndField] = length; return this; }
 
-		/// <summary> その型（派生を含む）のコンポーネントを持つオブジェクトが並べて持つコンポーネント（プレハブにも効く） </summary>
-		public SceneDefinition With(Type owner, Type component) { FieldFiller.Companions.Add((owner, component)); return this; }
-
 		/// <summary> 構築後の追加設定（タグなど） </summary>
 		public SceneDefinition Setup(Action<GameObject[]> action) { SetupAction += action; return this; }
 
@@ -466,15 +463,10 @@ namespace UnityEngine.SceneManagement
 	public static class FieldFiller
 	{
 		internal static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>();
-		internal static readonly HashSet<(Type owner, Type component)> Companions = new HashSet<(Type, Type)>();
 
 		internal static void Fill(Component c, SceneDefinition def, List<Component> roots, int depth)
 		{
 			Serializer.FillPlainDefaults(c);
-			foreach (var (owner, component) in Companions)
-			{
-				if (owner.IsInstanceOfType(c) && c.GetComponent(component) == null) c.gameObject.AddComponent(component);
-			}
 			if (depth > 8) return;
 			foreach (var f in Serializer.SerializedFields(c.GetType()))
 			{

@@ -32,8 +32,6 @@ namespace Game.Tests
 			Click("proceedButton");
 			RunUntil(() => ActiveScene() == "Battle");
 			Run(1);
-			// BattleManager がバトルUIの読み込み後に付ける（バトルが動くまでの代わり）
-			AchievementManager.Instance.OnAchieved ??= HeaderManager.Instance.AddAchievementAchievedUI;
 			Click("settingsButton");
 			Run(1);
 			GameHost.Slide("bgmSlider", 0.2f);
