@@ -83,11 +83,12 @@ namespace Host
 			Engine.RunOnMain(() => input.Type(text));
 		}
 
-		public static void PointerDown(string path)
+		/// <summary> 押す。seconds を渡すとその秒数だけ押さえたままにする（長押し） </summary>
+		public static void PointerDown(string path, float seconds = 0f)
 		{
 			var go = Find(path);
 			bool taken = false;
-			Engine.RunOnMain(() => taken = ExecuteEvents.PointerDown(go));
+			Engine.RunOnMain(() => taken = ExecuteEvents.PointerDown(go, seconds));
 			if (!taken) throw new ArgumentException("nothing takes a pointer down: " + path);
 		}
 
@@ -154,7 +155,14 @@ namespace Host
 						Type(p[0], p.Length > 1 ? p[1] : "");
 						break;
 					}
-				case "pointerdown": PointerDown(arg); break;
+				case "pointerdown":
+					{
+						var p = arg.Split(' ');
+						float hold;
+						if (p.Length > 1 && float.TryParse(p[p.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out hold)) PointerDown(arg.Substring(0, arg.LastIndexOf(' ')), hold);
+						else PointerDown(arg);
+						break;
+					}
 				case "tap": Tap(arg); break;
 				case "pause": Engine.ApplicationPause(true); break;
 				case "resume": Engine.ApplicationPause(false); break;

@@ -41,8 +41,8 @@ namespace Host
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3);
-			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
-			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
+			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("CharaInfo", typeof(CharaInfoManager)).Setup(MenuCanvas);
 			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
 			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
 			SceneManager.Register("Gacha", typeof(GachaManager));
@@ -66,6 +66,12 @@ namespace Host
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
+		}
+
+		/// <summary> メニューのキャンバス（MenuManagerBase が BattleUI のカメラに付け替える） </summary>
+		static void MenuCanvas(GameObject[] roots)
+		{
+			new GameObject("Canvas", typeof(UnityEngine.UI.Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

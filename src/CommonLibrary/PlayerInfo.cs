@@ -422,12 +422,11 @@ namespace CommonLibrary
         }
 
         /// <summary>
-        /// This adds its argument, so callers must pass a negative amount to spend. There is no cap
-        /// and no check against going negative.
+        /// 経験値を消費する（正の数を渡す）
         /// </summary>
         public void UseExp(int exp)
         {
-            Exp += exp;
+            Exp -= exp;
         }
 
         /// <summary>

@@ -422,6 +422,7 @@ namespace UnityEngine
 		static Touch[] current = new Touch[0];
 		static bool mouseDown, mouseUp, mouseHeld;
 		static readonly List<Vector2> releasing = new List<Vector2>();
+		static readonly List<KeyValuePair<Vector2, float>> held = new List<KeyValuePair<Vector2, float>>();
 
 		public static Vector3 mousePosition { get; private set; }
 		public static bool multiTouchEnabled { get; set; } = true;
@@ -434,7 +435,15 @@ namespace UnityEngine
 		/// <summary> 次のフレームで画面座標へのタップを入れる </summary>
 		public static void Tap(Vector2 screenPosition) { queued.Add(screenPosition); }
 
-		internal static void Clear() { queued.Clear(); releasing.Clear(); current = new Touch[0]; mouseDown = mouseUp = mouseHeld = false; }
+		/// <summary> 今から seconds 秒のあいだ画面の1点を押さえる（UI の押下と同時に指が触れている） </summary>
+		public static void Press(Vector2 screenPosition, float seconds)
+		{
+			held.Add(new KeyValuePair<Vector2, float>(screenPosition, Time.time + seconds));
+			current = current.Append(new Touch { position = screenPosition, phase = TouchPhase.Began, tapCount = 1 }).ToArray();
+			mousePosition = screenPosition;
+		}
+
+		internal static void Clear() { queued.Clear(); releasing.Clear(); held.Clear(); current = new Touch[0]; mouseDown = mouseUp = mouseHeld = false; }
 
 		internal static void BeginFrame()
 		{
@@ -442,6 +451,8 @@ namespace UnityEngine
 			foreach (var p in releasing) list.Add(new Touch { position = p, phase = TouchPhase.Ended, tapCount = 1 });
 			mouseUp = releasing.Count > 0;
 			releasing.Clear();
+			foreach (var h in held) list.Add(new Touch { position = h.Key, phase = h.Value <= Time.time ? TouchPhase.Ended : TouchPhase.Stationary, tapCount = 1 });
+			held.RemoveAll(h => h.Value <= Time.time);
 			foreach (var p in queued)
 			{
 				list.Add(new Touch { position = p, phase = TouchPhase.Began, tapCount = 1 });

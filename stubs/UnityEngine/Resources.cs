@@ -105,10 +105,13 @@ namespace UnityEngine
 
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 
+		/// <summary> Unity と同じく呼んだ直後は済んでいない：フレームの終わりに済む </summary>
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			var req = new ResourceRequest { asset = Load(path, type) };
-			req.Complete();
+			Action done = null;
+			done = () => { FrameLoop.OnEndOfFrame -= done; req.Complete(); };
+			FrameLoop.OnEndOfFrame += done;
 			return req;
 		}
 

@@ -84,10 +84,11 @@ namespace UnityEngine.EventSystems
 	/// <summary> ハンドラの呼び出し（ホストとテストが使う） </summary>
 	public static class ExecuteEvents
 	{
-		/// <summary> オブジェクトの全ハンドラに押下を伝える </summary>
-		public static bool PointerDown(GameObject go)
+		/// <summary> オブジェクトの全ハンドラに押下を伝える。指は holdSeconds 秒のあいだ Input に残る </summary>
+		public static bool PointerDown(GameObject go, float holdSeconds = 0f)
 		{
 			var data = new PointerEventData(EventSystem.current) { pointerPress = go };
+			Input.Press(data.position, holdSeconds);
 			var handlers = go.GetComponents<IPointerDownHandler>();
 			foreach (var h in handlers) h.OnPointerDown(data);
 			foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
