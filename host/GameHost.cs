@@ -35,10 +35,16 @@ namespace Host
 
 		static IEnumerable<GameObject> Active() { return Engine.SceneObjects().Where(g => g.activeInHierarchy); }
 
+		/// <summary> 同じ名前の兄弟は2つめから "#1", "#2" ... を付けて区別する </summary>
 		public static string PathOf(GameObject go)
 		{
 			var parts = new List<string>();
-			for (var t = go.transform; t != null; t = t.parent) parts.Insert(0, t.name);
+			for (var t = go.transform; t != null; t = t.parent)
+			{
+				var siblings = t.parent != null ? t.parent.Cast<Transform>() : go.scene.GetRootGameObjects().Select(g => g.transform);
+				int k = siblings.TakeWhile(s => s != t).Count(s => s.name == t.name);
+				parts.Insert(0, k > 0 ? t.name + "#" + k : t.name);
+			}
 			return string.Join("/", parts);
 		}
 
@@ -56,38 +62,48 @@ namespace Host
 			throw new ArgumentException("ambiguous: " + path + "\n  " + string.Join("\n  ", hits.Select(PathOf)));
 		}
 
+		/// <summary> イベントシステムと同じく、押した先の例外はログに出して続ける </summary>
+		static void Press(Action action)
+		{
+			Engine.RunOnMain(() =>
+			{
+				try { action(); }
+				catch (Exception e) { Debug.LogException(e); }
+			});
+		}
+
 		public static void Click(string path)
 		{
 			var go = Find(path);
 			var button = go.GetComponent<Button>() ?? throw new ArgumentException("not a button: " + path);
 			if (!button.interactable) throw new InvalidOperationException("button is disabled: " + path);
-			Engine.RunOnMain(() => button.OnPointerClick(new PointerEventData(EventSystem.current)));
+			Press(() => button.OnPointerClick(new PointerEventData(EventSystem.current)));
 		}
 
 		public static void Toggle(string path)
 		{
 			var toggle = Find(path).GetComponent<Toggle>() ?? throw new ArgumentException("not a toggle: " + path);
 			if (!toggle.interactable) throw new InvalidOperationException("toggle is disabled: " + path);
-			Engine.RunOnMain(() => toggle.OnPointerClick(new PointerEventData(EventSystem.current)));
+			Press(() => toggle.OnPointerClick(new PointerEventData(EventSystem.current)));
 		}
 
 		public static void Slide(string path, float value)
 		{
 			var slider = Find(path).GetComponent<Slider>() ?? throw new ArgumentException("not a slider: " + path);
-			Engine.RunOnMain(() => slider.value = value);
+			Press(() => slider.value = value);
 		}
 
 		public static void Type(string path, string text)
 		{
 			var input = Find(path).GetComponent<InputField>() ?? throw new ArgumentException("not an input field: " + path);
-			Engine.RunOnMain(() => input.Type(text));
+			Press(() => input.Type(text));
 		}
 
 		public static void PointerDown(string path)
 		{
 			var go = Find(path);
 			bool taken = false;
-			Engine.RunOnMain(() => taken = ExecuteEvents.PointerDown(go));
+			Press(() => taken = ExecuteEvents.PointerDown(go));
 			if (!taken) throw new ArgumentException("nothing takes a pointer down: " + path);
 		}
 
