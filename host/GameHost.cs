@@ -38,8 +38,16 @@ namespace Host
 		public static string PathOf(GameObject go)
 		{
 			var parts = new List<string>();
-			for (var t = go.transform; t != null; t = t.parent) parts.Insert(0, t.name);
+			for (var t = go.transform; t != null; t = t.parent) parts.Insert(0, t.name + SameNameIndex(t));
 			return string.Join("/", parts);
+		}
+
+		/// <summary> 同じ名前の兄弟があるときの番号 "[n]"（0 から） </summary>
+		static string SameNameIndex(Transform t)
+		{
+			if (t.parent == null) return "";
+			var same = t.parent.Cast<Transform>().Where(s => s.name == t.name).ToList();
+			return same.Count > 1 ? "[" + same.IndexOf(t) + "]" : "";
 		}
 
 		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す </summary>

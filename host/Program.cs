@@ -41,6 +41,7 @@ namespace Host
 					}
 					try { Console.Write(GameHost.Execute(line)); }
 					catch (Exception e) when (e is ArgumentException || e is InvalidOperationException || e is FormatException) { Console.WriteLine("! " + e.Message); }
+					catch (Exception e) { UnityEngine.Debug.LogException(e); }
 					continue;
 				}
 				if (now >= waitUntil && lines.IsCompleted) break;

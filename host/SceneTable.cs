@@ -51,10 +51,31 @@ namespace Host
 			SceneManager.Register("Shop", typeof(ShopManager));
 			SceneManager.Register("SuppressionList", typeof(SuppressionListManager));
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
-			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager)).Setup(MainCamera);
-			SceneManager.Register("BattleUISampleScene", typeof(Sample.SampleBattleUIManager));
-			SceneManager.Register("Scene1", typeof(Camera), typeof(Sample.Scene1Manager)).Setup(MainCamera);
-			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager));
+			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager), typeof(BattleSkyboxManager), typeof(ImageCaptureManager))
+				.Setup(MainCamera)
+				.Setup(roots => roots[0].AddComponent<PostProcessingBehaviour>())
+				.Setup(roots => roots[0].AddComponent<SunShafts>())
+				.Set("BattleSkyboxManager", "skyboxSettings", "BattleSkyboxSettings")
+				.Set("BattleSampleManager", "bossBattleBgm", "Bgm/Battle4")
+				.Set("BattleSampleManager", "semiTransparentMaterial", "SemiTransparent")
+				.Set("BattleSampleManager", "screenShotRenderTexture", "ScreenShot")
+				.Set("BattleSampleManager", "hitEffect", "Effect/Hit")
+				.Setup(roots => Object.Instantiate(Resources.Load<EnemyController>("Enemy/Kinoko"), SceneDefinition.Find(roots, "BattleSampleManager/enemyHolderTr").transform, false))
+				.Link("BattleSampleManager", "enemyController", "BattleSampleManager/enemyHolderTr/Kinoko(Clone)")
+				.Link("BattleSampleManager/cameraWorkExecutor", "cameraTr", "Main Camera")
+				.Setup(roots => SceneDefinition.Find(roots, "BattleSampleManager/cameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>());
+			SceneManager.Register("BattleUISampleScene", typeof(Sample.SampleBattleUIManager))
+				.Length("DamageImageController.numberImageArray", 7)
+				.Length("DamageImageController.numberSpriteArray", 10);
+			SceneManager.Register("Scene1", typeof(Camera), typeof(Sample.Scene1Manager))
+				.Setup(MainCamera)
+				.Set("Scene1Manager", "cameraWorkObject", "CameraWork/Skill")
+				.Setup(roots => Object.Instantiate(Resources.Load<BattleCharaController>("BattleCharacter/Haru"), SceneDefinition.Find(roots, "Scene1Manager/charaHolderTr").transform, false))
+				.Link("Scene1Manager/cameraWorkExecutor", "cameraTr", "Main Camera")
+				.Setup(roots => SceneDefinition.Find(roots, "Scene1Manager/cameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>());
+			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager))
+				.Set("VoiceCheckerManager", "battleCharaMaster", "Master/BattleCharaMaster")
+				.Set("VoiceCheckerManager", "bgm", "Bgm/Battle1");
 		}
 
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>

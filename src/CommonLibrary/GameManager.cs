@@ -305,9 +305,8 @@ namespace CommonLibrary
 		/// </summary>
 		public void LoadData()
 		{
-			// Loading happens once per process. Calling this again never reloads from storage, so
-			// ApplyRestoreSaveData is the only way to replace the in-memory data afterwards.
-			if (!isDataLoaded)
+			// Every call reads storage again, so a call after the keys were deleted starts from the
+			// defaults.
 			{
 				isDataLoaded = true;
 

@@ -401,6 +401,7 @@ namespace UnityEngine
 	{
 		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
+		RenderTexture() : this(4, 4, 0) { }
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
 		internal Color GetPixel(int x, int y) { return Color.clear; }

@@ -503,6 +503,8 @@ namespace UnityEngine.SceneManagement
 			if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) type = Concrete(type);
 			var comp = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
 			Dress(comp);
+			// Unity の既定のボタンは子に Text を持つ
+			if (comp is UnityEngine.UI.Button) new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(go.transform, false);
 			Fill(comp, def, roots, depth + 1);
 			return comp;
 		}
