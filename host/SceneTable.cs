@@ -64,9 +64,7 @@ namespace Host
 				.Link("BattleSampleManager", "enemyController", "BattleSampleManager/enemyHolderTr/Kinoko(Clone)")
 				.Link("BattleSampleManager/cameraWorkExecutor", "cameraTr", "Main Camera")
 				.Setup(roots => SceneDefinition.Find(roots, "BattleSampleManager/cameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>());
-			SceneManager.Register("BattleUISampleScene", typeof(Sample.SampleBattleUIManager))
-				.Length("DamageImageController.numberImageArray", 7)
-				.Length("DamageImageController.numberSpriteArray", 10);
+			SceneManager.Register("BattleUISampleScene", typeof(Sample.SampleBattleUIManager));
 			SceneManager.Register("Scene1", typeof(Camera), typeof(Sample.Scene1Manager))
 				.Setup(MainCamera)
 				.Set("Scene1Manager", "cameraWorkObject", "CameraWork/Skill")
