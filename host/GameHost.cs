@@ -39,13 +39,16 @@ namespace Host
 		public static string PathOf(GameObject go)
 		{
 			var parts = new List<string>();
-			for (var t = go.transform; t != null; t = t.parent)
-			{
-				var siblings = t.parent != null ? t.parent.Cast<Transform>() : go.scene.GetRootGameObjects().Select(g => g.transform);
-				int k = siblings.TakeWhile(s => s != t).Count(s => s.name == t.name);
-				parts.Insert(0, k > 0 ? t.name + "#" + k : t.name);
-			}
+			for (var t = go.transform; t != null; t = t.parent) parts.Insert(0, t.name + SameNameIndex(t));
 			return string.Join("/", parts);
+		}
+
+		/// <summary> 同じ名前の兄弟があるときの番号 "[n]"（0 から） </summary>
+		static string SameNameIndex(Transform t)
+		{
+			if (t.parent == null) return "";
+			var same = t.parent.Cast<Transform>().Where(s => s.name == t.name).ToList();
+			return same.Count > 1 ? "[" + same.IndexOf(t) + "]" : "";
 		}
 
 		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す </summary>
