@@ -41,8 +41,17 @@ namespace Host
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3);
-			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel)).Setup(MenuCanvas);
-			SceneManager.Register("CharaInfo", typeof(CharaInfoManager)).Setup(MenuCanvas);
+			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel))
+				.Setup(MenuCanvas)
+				.Setup(Under("CharaListManager/battleCharaListButtonPrefab/lvGroup", "lvText", "lvUpCostText", "lvUpButton"))
+				.Setup(Under("CharaListManager/supportCharaListButtonPrefab/lvGroup", "lvText", "lvUpCostText", "lvUpButton"));
+			SceneManager.Register("CharaInfo", typeof(CharaInfoManager))
+				.Setup(MenuCanvas)
+				.Setup(Under("CharaInfoManager/battleCharaUI/mainInfoGroupTr", "charaNameText", "attackEffectText", "lvText", "speciesText", "powerText", "speedText", "dexText", "luckText"))
+				.Setup(Under("CharaInfoManager/battleCharaUI/subInfoGroupTr", "attack2NameText", "attack2LvText", "attack2RateText", "attack3NameText", "attack3LvText", "attack3RateText",
+					"sealReleasedCountText", "belongingsLvText", "attendedSupportCharaHolderTr"))
+				.Setup(Under("CharaInfoManager/battleCharaUI", "switchInfoButton", "releaseSealButton", "belongingsPowerUpButton", "protectionJewelButton", "battleCharaReviveButton"))
+				.Setup(Under("CharaInfoManager/supportCharaUI", "awakeningButton", "evolutionButton"));
 			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
 			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
 			SceneManager.Register("Gacha", typeof(GachaManager));
@@ -91,6 +100,16 @@ namespace Host
 		static void MenuCanvas(GameObject[] roots)
 		{
 			new GameObject("Canvas", typeof(UnityEngine.UI.Canvas)).transform.SetParent(roots[0].transform, false);
+		}
+
+		/// <summary> シーンの階層：path の兄弟 names を path の下へ移す </summary>
+		static System.Action<GameObject[]> Under(string path, params string[] names)
+		{
+			return roots =>
+			{
+				var t = SceneDefinition.Find(roots, path).transform;
+				foreach (var n in names) t.parent.Find(n).SetParent(t, false);
+			};
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>
