@@ -42,9 +42,17 @@ namespace Host
 			return string.Join("/", parts);
 		}
 
-		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す </summary>
+		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す。同名が並ぶときは "PATH#N" で show の順の N 番目 </summary>
 		public static GameObject Find(string path)
 		{
+			int hash = path.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int n) && n > 0)
+			{
+				var found = Active().Where(g => ("/" + PathOf(g)).EndsWith("/" + path.Substring(0, hash))).ToList();
+				var pick = found.Where(g => g.GetComponent<Selectable>() != null || g.GetComponent<IPointerDownHandler>() != null).ToList();
+				if (pick.Count == 0) pick = found;
+				if (n <= pick.Count) return pick[n - 1];
+			}
 			var all = Active().ToList();
 			var exact = all.Where(g => PathOf(g) == path).ToList();
 			if (exact.Count == 1) return exact[0];

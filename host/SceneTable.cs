@@ -40,11 +40,12 @@ namespace Host
 				.Set("BattleUIManager/specialSkillButtonController2", "attackType", BattleAttackType.SpecialSkill)
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
-				.Length("SupportCharaSelectPopupController.charaImages", 3);
+				.Length("SupportCharaSelectPopupController.charaImages", 3)
+				.Setup(Canvas);
 			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
-			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
-			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
+			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel)).Setup(Canvas);
+			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager)).Setup(Canvas);
 			SceneManager.Register("Gacha", typeof(GachaManager));
 			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
 			SceneManager.Register("Exchange", typeof(ExchangeManager));
@@ -66,6 +67,12 @@ namespace Host
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
+		}
+
+		/// <summary> メニューのシーンは最初のルートの子にキャンバスを持つ（MenuManagerBase がカメラを差し替える） </summary>
+		static void Canvas(GameObject[] roots)
+		{
+			new GameObject("Canvas", typeof(RectTransform), typeof(UnityEngine.UI.Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>
