@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using CameraWork;
 using UnityEngine.PostProcessing;
+using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using CommonLibrary;
 using Lorvolin;
@@ -11,8 +12,13 @@ namespace Host
 	/// <summary> シーン名と、そのシーンが持つルートのコンポーネント（シーンファイルの代わり） </summary>
 	public static class SceneTable
 	{
+		static bool registered;
+
 		public static void Register()
 		{
+			if (registered) return;
+			registered = true;
+			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -74,6 +80,13 @@ namespace Host
 			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager))
 				.Set("VoiceCheckerManager", "battleCharaMaster", "Master/BattleCharaMaster")
 				.Set("VoiceCheckerManager", "bgm", "Bgm/Battle1");
+		}
+
+		/// <summary> 環境設定：空の4つのトグルは1つのグループ </summary>
+		static void SkyToggleGroup(EnvironmentSettingsPopupController popup)
+		{
+			var group = popup.gameObject.AddComponent<ToggleGroup>();
+			foreach (var name in new[] { "legacySkyboxToggle", "noonSkyboxToggle", "eveningSkyboxToggle", "nightSkyboxToggle" }) popup.transform.Find(name).GetComponent<Toggle>().group = group;
 		}
 
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>

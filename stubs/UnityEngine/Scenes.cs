@@ -350,6 +350,9 @@ namespace UnityEngine.SceneManagement
 			return def;
 		}
 
+		/// <summary> その型のスクリプトを持つオブジェクト（シーンとプレハブ）が組み立てられたあとの設定（プレハブが持つ値・部品） </summary>
+		public static void Prefab<T>(Action<T> setup) where T : Component { FieldFiller.PrefabSetups.Add((typeof(T), c => setup((T)c))); }
+
 		/// <summary> 登録済みのシーン名 </summary>
 		public static IEnumerable<string> RegisteredNames { get { return table.Keys; } }
 
@@ -491,7 +494,10 @@ namespace UnityEngine.SceneManagement
 					f.SetValue(c, list);
 				}
 			}
+			foreach (var (type, setup) in PrefabSetups) if (type.IsInstanceOfType(c)) setup(c);
 		}
+
+		internal static readonly List<(Type, Action<Component>)> PrefabSetups = new List<(Type, Action<Component>)>();
 
 		static Object Make(string name, Type type, Component owner, SceneDefinition def, List<Component> roots, int depth)
 		{

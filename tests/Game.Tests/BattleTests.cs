@@ -10,17 +10,6 @@ namespace Game.Tests
 	/// <summary> 放置戦闘：攻撃、敵の撃破、ボス、スキル、一時停止と再開 </summary>
 	public class BattleTests : GameTestBase
 	{
-		/// <summary> チュートリアル済みのセーブから戦闘へ </summary>
-		void StartBattle()
-		{
-			GameHost.Start();
-			RunUntil(() => ActiveScene() == "Title");
-			GameManager.Instance.PlayerInfo.IsTutorialEnd = true;
-			Run(0.5f);
-			Click("proceedButton");
-			RunUntil(() => Show().Contains("charaUIController1/nameText"));
-		}
-
 		[Fact]
 		public void CharactersDefeatEnemiesAndABossGivesCrystals()
 		{

@@ -50,6 +50,17 @@ namespace Game.Tests
 
 		protected static string Show() { return GameHost.Show(); }
 
+		/// <summary> チュートリアル済みのセーブから戦闘へ </summary>
+		protected static void StartBattle()
+		{
+			GameHost.Start();
+			RunUntil(() => ActiveScene() == "Title");
+			CommonLibrary.GameManager.Instance.PlayerInfo.IsTutorialEnd = true;
+			Run(0.5f);
+			Click("proceedButton");
+			RunUntil(() => Show().Contains("charaUIController1/nameText"));
+		}
+
 		protected static void Run(float seconds) { GameHost.Run(seconds); }
 
 		protected static void Click(string path) { GameHost.Click(path); }
