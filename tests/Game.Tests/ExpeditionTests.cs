@@ -33,11 +33,12 @@ namespace Game.Tests
 		/// <summary> 一覧の n 番目の場所を開く </summary>
 		void OpenPlace(int n)
 		{
-			Click("placeListButtonPrefab(Clone)/button#" + n);
+			Click("placeListButtonPrefab(Clone)[" + (n - 1) + "]/button");
 			RunUntil(() => Show().Contains("ExpeditionInfoManager/expeditionTimeText"));
 		}
 
-		static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
+		/// <summary> 同名の兄弟の番号を除いて数える </summary>
+		static int Count(string text, string part) { return Regex.Matches(Regex.Replace(text, @"\[\d+\]/", "/"), Regex.Escape(part)).Count; }
 
 		[Fact]
 		public void AChosenCharacterIsSentAndSavedAsExploring()
@@ -48,15 +49,15 @@ namespace Game.Tests
 			string s = Show();
 			Assert.Contains("expeditionTimeLabel  \"探索時間\"", s);
 			Assert.Contains("expeditionTimeText  \"00:01:00\"", s);
-			Assert.Equal("Advantage", GameHost.Find("charaButtonPrefab(Clone)/animator#3").GetComponent<Animator>().CurrentState);
-			Assert.NotEqual("Advantage", GameHost.Find("charaButtonPrefab(Clone)/animator#2").GetComponent<Animator>().CurrentState);
+			Assert.Equal("Advantage", GameHost.Find("charaButtonPrefab(Clone)[2]/animator").GetComponent<Animator>().CurrentState);
+			Assert.NotEqual("Advantage", GameHost.Find("charaButtonPrefab(Clone)[1]/animator").GetComponent<Animator>().CurrentState);
 
 			Click("itemListButton");
 			RunUntil(() => Show().Contains("gettableItemListPopupPrefab(Clone)/closeButton"));
 			Assert.Equal(MasterDataManager.Instance.ExpeditionItemMaster.param.Count(x => x.PlaceId == 1),
 				Count(Show(), "gettableItemListPopupPrefab(Clone)/itemIconHolderTr/itemButtonPrefab(Clone)/button"));
 
-			Click("charaButtonPrefab(Clone)/button#3");
+			Click("charaButtonPrefab(Clone)[2]/button");
 			RunUntil(() => Show().Contains("titleText  \"探索確認\""));
 			Click("okCancelPopupPrefab(Clone)/okButton");
 			RunUntil(() => Show().Contains("expeditionTimeLabel  \"残り時間\""));
