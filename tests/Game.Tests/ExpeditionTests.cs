@@ -164,12 +164,11 @@ namespace Game.Tests
 			return Game.GetBattleCharaOwnDataById(3);
 		}
 
-		/// <summary> サポートキャラを枠に付ける。効果1を書き換えられる </summary>
-		static void Attach(BattleCharaOwnData chara, int slot, int supportId, SupportEffectType? effect1 = null, int value = 0)
+		/// <summary> サポートキャラを枠に付け、その効果1を書き換える </summary>
+		static void Attach(BattleCharaOwnData chara, int slot, int supportId, SupportEffectType effect1, int value)
 		{
 			Game.AddSupportCharaOwnData(supportId);
 			chara.SetAttendant(slot, supportId);
-			if (effect1 == null) return;
 			var master = MasterDataManager.Instance.SupportCharaMaster.param.First(x => x.Id == supportId);
 			master.Effect1 = (int)effect1;
 			master.Effect1Target = (int)SupportEffectTargetType.All;
@@ -222,8 +221,10 @@ namespace Game.Tests
 		public void FixedPicksAreCommonByWeightAndVariablePicksWidenWithTheGrade()
 		{
 			var aki = BootWithAki();
-			var rows = MasterDataManager.Instance.ExpeditionItemMaster.param.Where(x => x.PlaceId == 1).ToList();
 			int Rarity(int itemId) { return MasterDataManager.Instance.GetItemMasterById(itemId).Rarity; }
+			var common = MasterDataManager.Instance.ExpeditionItemMaster.param.Where(x => x.PlaceId == 1 && Rarity(x.ItemId) <= 3).ToList();
+			float goldShare = common.First(x => x.ItemId == 1).Percent / (float)common.Sum(x => x.Percent);
+			int widest = 0;
 			float MeanVariable()
 			{
 				int n = 0, total = 0, gold = 0;
@@ -237,22 +238,24 @@ namespace Game.Tests
 					gold += fixedItems.Count(x => x.ItemData.Master.Id == 1);
 					int max = r.ResultType == ExpeditionResultType.GreatSuccess ? 5 : r.ResultType == ExpeditionResultType.Success ? 4 : 3;
 					Assert.All(variable, x => Assert.True(Rarity(x.ItemData.Master.Id) <= max));
+					widest = Math.Max(widest, variable.Select(x => Rarity(x.ItemData.Master.Id)).DefaultIfEmpty(0).Max());
 					if (r.ResultType == ExpeditionResultType.Normal)
 					{
 						n++;
 						total += variable.Count;
 					}
 				}
-				// 固定枠：お金は重み 40 / 135
-				Assert.InRange(gold / 900f, 0.24f, 0.35f);
+				// 固定枠は重みで選ぶ
+				Assert.InRange(gold / 900f, goldShare - 0.05f, goldShare + 0.05f);
 				return total / (float)n;
 			}
 
-			float perRoll = rows.Where(x => Rarity(x.ItemId) <= 3).Sum(x => x.Percent) / 100f;
+			float perRoll = common.Sum(x => x.Percent) / 100f;
 			Assert.InRange(MeanVariable(), perRoll - 0.3f, perRoll + 0.3f);
 			// 転生1回で可変枠を2回振る
 			aki.IncreateReviveCount();
 			Assert.InRange(MeanVariable(), 2 * perRoll - 0.4f, 2 * perRoll + 0.4f);
+			Assert.Equal(5, widest);
 		}
 
 		[Fact]
@@ -264,8 +267,7 @@ namespace Game.Tests
 			Assert.All(Roll(1, 1).GottenItemList, d => Assert.Equal(MaxOf(d), d.Quantity));
 
 			Attach(aki, 0, 1, SupportEffectType.ExpeditionItemQuantityUp, 50);
-			var items = Roll(1, 1).GottenItemList;
-			Assert.All(items, d => Assert.Equal(MaxOf(d) * 150 / 100, d.Quantity));
+			Assert.All(Roll(1, 1).GottenItemList, d => Assert.Equal(MaxOf(d) * 150 / 100, d.Quantity));
 		}
 	}
 }
