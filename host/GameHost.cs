@@ -49,7 +49,7 @@ namespace Host
 			var exact = all.Where(g => PathOf(g) == path).ToList();
 			if (exact.Count == 1) return exact[0];
 			var hits = all.Where(g => ("/" + PathOf(g)).EndsWith("/" + path)).ToList();
-			var usable = hits.Where(g => g.GetComponent<Selectable>() != null || g.GetComponent<IPointerDownHandler>() != null).ToList();
+			var usable = hits.Where(g => g.GetComponent<Selectable>() != null || g.GetComponent<IPointerDownHandler>() != null || g.GetComponent<IPointerClickHandler>() != null).ToList();
 			if (usable.Count == 1) return usable[0];
 			if (hits.Count == 1) return hits[0];
 			if (hits.Count == 0) throw new ArgumentException("no active object: " + path);
@@ -119,7 +119,7 @@ namespace Host
 					case Slider s: line = "[slider " + s.value.ToString("0.##", CultureInfo.InvariantCulture) + off + "]"; break;
 					case InputField f: line = "[input \"" + f.text + "\"" + off + "]"; break;
 				}
-				if (line == null && go.GetComponent<IPointerDownHandler>() != null) line = "[pointerdown]";
+				if (line == null && (go.GetComponent<IPointerDownHandler>() != null || go.GetComponent<IPointerClickHandler>() != null)) line = "[pointerdown]";
 				if (line != null) sb.AppendLine(PathOf(go) + "  " + line);
 			}
 			return sb.ToString();

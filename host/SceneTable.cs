@@ -13,6 +13,8 @@ namespace Host
 	{
 		public static void Register()
 		{
+			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
+			SortingLayer.Add("Tutorial");
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));

@@ -248,7 +248,7 @@ namespace Lorvolin
                     Canvas.ForceUpdateCanvases();
 
                     var button = obj.GetComponent<Button>();
-                    button.OnClickAsObservable().Subscribe(x =>
+                    button.OnClickAsObservable().Take(1).Subscribe(x =>
                     {
                         isWaitingForUserOperation = false;
                         if (currentScript.Parameter2.Equals("Next")) { PlayNextScript(); }

@@ -84,15 +84,17 @@ namespace UnityEngine.EventSystems
 	/// <summary> ハンドラの呼び出し（ホストとテストが使う） </summary>
 	public static class ExecuteEvents
 	{
-		/// <summary> オブジェクトの全ハンドラに押下を伝える </summary>
+		/// <summary> オブジェクトの全ハンドラに押下を伝える（押下・離し・クリックのどれかが受けたら true） </summary>
 		public static bool PointerDown(GameObject go)
 		{
 			var data = new PointerEventData(EventSystem.current) { pointerPress = go };
-			var handlers = go.GetComponents<IPointerDownHandler>();
-			foreach (var h in handlers) h.OnPointerDown(data);
-			foreach (var h in go.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-			foreach (var h in go.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
-			return handlers.Length > 0;
+			var down = go.GetComponents<IPointerDownHandler>();
+			var up = go.GetComponents<IPointerUpHandler>();
+			var click = go.GetComponents<IPointerClickHandler>();
+			foreach (var h in down) h.OnPointerDown(data);
+			foreach (var h in up) h.OnPointerUp(data);
+			foreach (var h in click) h.OnPointerClick(data);
+			return down.Length + up.Length + click.Length > 0;
 		}
 	}
 }
@@ -344,7 +346,9 @@ namespace UnityEngine.UI
 		public Camera worldCamera { get; set; }
 		public bool overrideSorting { get; set; }
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
+		string layer = "Default";
+		/// <summary> プロジェクトに無いレイヤー名は Default になる </summary>
+		public string sortingLayerName { get { return layer; } set { layer = SortingLayer.Exists(value) ? value : "Default"; } }
 		public float planeDistance { get; set; } = 100f;
 		public float scaleFactor { get; set; } = 1f;
 		public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
@@ -399,6 +403,16 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
+	/// <summary> プロジェクト設定（TagManager）のソーティングレイヤー。Default 以外はホストが足す </summary>
+	public static class SortingLayer
+	{
+		static readonly HashSet<string> names = new HashSet<string> { "Default" };
+
+		public static void Add(string name) { names.Add(name); }
+
+		internal static bool Exists(string name) { return names.Contains(name); }
+	}
+
 	/// <summary> 画面座標と UI の座標変換 </summary>
 	public static class RectTransformUtility
 	{
