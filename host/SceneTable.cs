@@ -18,6 +18,8 @@ namespace Host
 		{
 			if (registered) return;
 			registered = true;
+			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
+			SortingLayer.Add("Tutorial");
 			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
