@@ -50,15 +50,15 @@ namespace Host
 				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3)
 				.Setup(MenuCanvas);
-			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
-			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
+			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("CharaInfo", typeof(CharaInfoManager)).Setup(MenuCanvas);
 			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel)).Setup(MenuCanvas);
 			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager)).Setup(MenuCanvas);
-			SceneManager.Register("Gacha", typeof(GachaManager));
-			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
-			SceneManager.Register("Exchange", typeof(ExchangeManager));
-			SceneManager.Register("Shop", typeof(ShopManager));
-			SceneManager.Register("SuppressionList", typeof(SuppressionListManager));
+			SceneManager.Register("Gacha", typeof(GachaManager)).Setup(MenuCanvas);
+			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("Exchange", typeof(ExchangeManager)).Setup(MenuCanvas);
+			SceneManager.Register("Shop", typeof(ShopManager)).Setup(MenuCanvas);
+			SceneManager.Register("SuppressionList", typeof(SuppressionListManager)).Setup(MenuCanvas);
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
 			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager), typeof(BattleSkyboxManager), typeof(ImageCaptureManager))
 				.Setup(MainCamera)
