@@ -42,9 +42,15 @@ namespace Host
 			return string.Join("/", parts);
 		}
 
-		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す </summary>
+		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す。同名が並ぶときは PATH#N で show の順の N 番目 </summary>
 		public static GameObject Find(string path)
 		{
+			int hash = path.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int n))
+			{
+				var nth = Active().Where(g => ("/" + PathOf(g)).EndsWith("/" + path.Substring(0, hash))).ElementAtOrDefault(n - 1);
+				return nth ?? throw new ArgumentException("no active object: " + path);
+			}
 			var all = Active().ToList();
 			var exact = all.Where(g => PathOf(g) == path).ToList();
 			if (exact.Count == 1) return exact[0];

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using CameraWork;
 using UnityEngine.PostProcessing;
 using UnityStandardAssets.ImageEffects;
@@ -40,15 +41,16 @@ namespace Host
 				.Set("BattleUIManager/specialSkillButtonController2", "attackType", BattleAttackType.SpecialSkill)
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
-				.Length("SupportCharaSelectPopupController.charaImages", 3);
+				.Length("SupportCharaSelectPopupController.charaImages", 3)
+				.Setup(MenuCanvas);
 			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
 			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
 			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
 			SceneManager.Register("Gacha", typeof(GachaManager));
-			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
-			SceneManager.Register("Exchange", typeof(ExchangeManager));
-			SceneManager.Register("Shop", typeof(ShopManager));
+			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("Exchange", typeof(ExchangeManager)).Setup(MenuCanvas);
+			SceneManager.Register("Shop", typeof(ShopManager)).Setup(MenuCanvas);
 			SceneManager.Register("SuppressionList", typeof(SuppressionListManager));
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
 			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager)).Setup(MainCamera);
@@ -66,6 +68,12 @@ namespace Host
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
+		}
+
+		/// <summary> 最初のルートの子の Canvas（メニューのシーンは BattleUI の Canvas のカメラを引き継ぐ） </summary>
+		static void MenuCanvas(GameObject[] roots)
+		{
+			new GameObject("Canvas", typeof(Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

@@ -227,6 +227,7 @@ namespace CommonLibrary
 					PopupManager.Instance.OKPopupController.SetUp("エラー", "スキップされました");
 				}
 			);
+			IAPManager.Instance.Initialize();
 			isJapanese = Application.systemLanguage == SystemLanguage.Japanese;
 
 			LoadData();

@@ -62,7 +62,7 @@ namespace CommonLibrary
         private int battlingEnemyHp;
 
         [SerializeField]
-        private long nextShopRefreshTime;
+        private long nextShopRefreshTime = Define.GetXorL(0);
         /// <summary>
         /// The product lists are stored without scrambling and are handed out by reference, so
         /// callers that change them change the saved state.
@@ -431,12 +431,11 @@ namespace CommonLibrary
         }
 
         /// <summary>
-        /// This also adds, so callers must pass a negative amount to spend gold. The MAX_GOLD cap
-        /// is not applied here.
+        /// Subtracts its argument, the price to spend, from the gold.
         /// </summary>
         public void UseGold(int gold)
         {
-            Gold += gold;
+            Gold -= gold;
         }
         
         /// <summary>

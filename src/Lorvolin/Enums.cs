@@ -137,6 +137,6 @@ namespace Lorvolin
 	public enum ShopType
 	{
 		Normal = 0,
-		IAP,
+		IAP = 2,
 	}
 }

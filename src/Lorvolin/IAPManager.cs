@@ -271,6 +271,25 @@ namespace Lorvolin
         /// <param name="onPurchaseFailed">On purchase failed.</param>
         public void RestoreTransaction(System.Action onPurchaseSucceeded, System.Action onPurchaseFailed)
         {
+            // 初期化されていない場合
+            if (extensions == null)
+            {
+                onPurchaseFailed();
+                return;
+            }
+
+            // 購入済みの商品はProcessPurchaseに届き、まだ付与していなければ付与される
+            extensions.GetExtension<IGooglePlayStoreExtensions>().RestoreTransactions(result =>
+            {
+                if (result)
+                {
+                    onPurchaseSucceeded();
+                }
+                else
+                {
+                    onPurchaseFailed();
+                }
+            });
         }
     }
 }

@@ -96,6 +96,7 @@ namespace Lorvolin
 
             iapRestoreButton.OnClickAsObservableWithTime(0.5f).Subscribe(_ =>
             {
+                IAPManager.Instance.RestoreTransaction(OnIAPPurchaseSucceeded, () => { });
                 SoundEffectManager.Instance.PlayOkButtonSound();
             });
 
@@ -143,6 +144,7 @@ namespace Lorvolin
             else
             {
                 refreshButton.gameObject.SetActive(false);
+                iapRestoreButton.gameObject.SetActive(true);
                 targetShopMasterList.AddRange(MasterDataManager.Instance.ShopProductMaster.param.Where(x => x.ShopType == (int)ShopType.IAP));
             }
 
@@ -224,9 +226,18 @@ namespace Lorvolin
                 else
                 {
                     // IAP
-                    // do nothing
+                    purchasingFilterTr.gameObject.SetActive(true);
+                    IAPManager.Instance.PurchaseItem(shopProduct.StoreProductId, OnIAPPurchaseSucceeded, () => purchasingFilterTr.gameObject.SetActive(false));
                 }
             });
+        }
+
+        // IAPでの購入・復元が成功した時
+        void OnIAPPurchaseSucceeded()
+        {
+            purchasingFilterTr.gameObject.SetActive(false);
+            HeaderManager.Instance.Refresh();
+            UpdateButtons();
         }
 
         // ボタンの状態を更新する

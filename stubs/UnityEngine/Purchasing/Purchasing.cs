@@ -111,8 +111,20 @@ namespace UnityEngine.Purchasing
 		void ConfirmPendingPurchase(Product product);
 	}
 
-	/// <summary>Store-specific extensions (none here).</summary>
-	public interface IExtensionProvider { }
+	/// <summary>Store-specific extensions.</summary>
+	public interface IExtensionProvider
+	{
+		T GetExtension<T>() where T : IStoreExtension;
+	}
+
+	/// <summary>A store-specific extension.</summary>
+	public interface IStoreExtension { }
+
+	/// <summary>Google Play's extension.</summary>
+	public interface IGooglePlayStoreExtensions : IStoreExtension
+	{
+		void RestoreTransactions(Action<bool> callback);
+	}
 
 	/// <summary>A purchasing module.</summary>
 	public interface IPurchasingModule { }
@@ -190,7 +202,7 @@ namespace UnityEngine.Purchasing
 	/// <summary>Starts the store.</summary>
 	public static class UnityPurchasing
 	{
-		sealed class StoreController : IStoreController, IExtensionProvider
+		sealed class StoreController : IStoreController, IExtensionProvider, IGooglePlayStoreExtensions
 		{
 			readonly IStoreListener listener;
 
@@ -234,6 +246,21 @@ namespace UnityEngine.Purchasing
 			public void ConfirmPendingPurchase(Product product)
 			{
 				// Nothing is held open at a store here.
+			}
+
+			public T GetExtension<T>() where T : IStoreExtension
+			{
+				return (T)(IStoreExtension)this;
+			}
+
+			/// <summary>Hands the products bought with this store (those with a receipt) to ProcessPurchase again, then reports success.</summary>
+			public void RestoreTransactions(Action<bool> callback)
+			{
+				foreach (Product product in products.all.Where(p => p.hasReceipt))
+				{
+					listener.ProcessPurchase(new PurchaseEventArgs(product));
+				}
+				callback(true);
 			}
 		}
 
