@@ -28,7 +28,7 @@ namespace Game.Tests
 			RunUntil(() => Show().Contains("BattleUIManager/itemButton  [button]"));
 			Run(0.5f);
 			Click("itemButton");
-			RunUntil(() => Show().Contains("itemIconPrefab(Clone)/quantityText"));
+			RunUntil(() => Show().Contains("itemIconPrefab"));
 		}
 
 		void OpenShop(Action onSave = null)
@@ -38,13 +38,17 @@ namespace Game.Tests
 			RunUntil(() => Show().Contains("ShopManager/refreshTimeText"));
 		}
 
-		/// <summary> 商品名の行のボタン（同名の行が並ぶので show の順の番号で押す） </summary>
+		/// <summary> 商品名の行のボタンを押す </summary>
 		static void ClickRow(string prefab, string name)
 		{
-			var names = Show().Split('\n').Where(l => l.Contains(prefab + "(Clone)/productNameText")).ToList();
-			int n = names.FindIndex(l => l.EndsWith("\"" + name + "\"")) + 1;
-			Assert.True(n > 0, name + " is not listed\n" + Show());
-			Click(prefab + "(Clone)/button#" + n);
+			var line = Show().Split('\n').First(l => l.Contains(prefab) && l.EndsWith("/productNameText  \"" + name + "\""));
+			Click(line.Substring(0, line.LastIndexOf("/productNameText")) + "/button");
+		}
+
+		/// <summary> その状態（"[button]" など）の行のボタンの数 </summary>
+		static int Rows(string prefab, string state)
+		{
+			return Show().Split('\n').Count(l => l.Contains(prefab) && l.EndsWith("/button  " + state));
 		}
 
 		[Fact]
@@ -52,8 +56,8 @@ namespace Game.Tests
 		{
 			OpenItemList(() => Game.AddItemOwnData(41, 7));
 			var common = MasterDataManager.Instance.ItemMaster.param.Where(x => x.IsCommon && x.IsEnabled).ToList();
-			Assert.Equal(common.Count, Show().Split('\n').Count(l => l.Contains("itemIconPrefab(Clone)/quantityText")));
-			Click("itemIconPrefab(Clone)/button#" + (common.FindIndex(x => x.Id == 41) + 1));
+			Assert.Equal(common.Count, Rows("itemIconPrefab", "[button]"));
+			Click("itemIconPrefab(Clone)[" + common.FindIndex(x => x.Id == 41) + "]/button");
 			Run(0.5f);
 			Assert.Contains("itemNameText  \"木の実\"", Show());
 			Assert.Contains("itemQuantityText  \"x7\"", Show());
@@ -66,8 +70,8 @@ namespace Game.Tests
 		{
 			OpenItemList(() => Game.AddItemOwnData(9, 3));
 			Click("exchangeButton");
-			RunUntil(() => Show().Contains("exchangeProductListButtonPrefab(Clone)/button"));
-			var rows = Show().Split('\n').Where(l => l.Contains("exchangeProductListButtonPrefab(Clone)/button ")).ToList();
+			RunUntil(() => Show().Contains("ExchangeManager/productListHolderTr"));
+			var rows = Show().Split('\n').Where(l => l.Contains("exchangeProductListButtonPrefab") && l.Contains("/button  ")).ToList();
 			// 欠片3個：欠片1～3個の行（ピヨ、ソラ、チケット）は交換でき、木の実と月の雫の行はできない
 			Assert.Equal(new[] { false, true, false, true, false }, rows.Select(l => l.Contains("disabled")));
 
@@ -78,7 +82,7 @@ namespace Game.Tests
 			Assert.NotNull(Game.GetBattleCharaOwnDataById(5));
 			Assert.Equal(0, Owned(9));
 			Assert.Contains("messageText  \"交換しました\"", Show());
-			Assert.Equal(5, Show().Split('\n').Count(l => l.Contains("exchangeProductListButtonPrefab(Clone)/button  [button (disabled)]")));
+			Assert.Equal(5, Rows("exchangeProductListButtonPrefab", "[button (disabled)]"));
 
 			Click("ExchangeManager/backButton");
 			Run(0.5f);
@@ -105,7 +109,7 @@ namespace Game.Tests
 			Assert.True(Game.PlayerInfo.IsPurchased(3));
 			Assert.Contains("goldText  \"800\"", Show());
 			// 買った行と、お金の足りないアキの行は押せない
-			Assert.Equal(2, Show().Split('\n').Count(l => l.Contains("productListButtonPrefab(Clone)/button  [button (disabled)]")));
+			Assert.Equal(2, Rows("productListButtonPrefab", "[button (disabled)]"));
 			Assert.Empty(Debug.Errors);
 		}
 
@@ -146,7 +150,7 @@ namespace Game.Tests
 			OpenShop();
 			Click("iapShopButton");
 			Run(0.5f);
-			Assert.Equal(3, Show().Split('\n').Count(l => l.Contains("productListButtonPrefab(Clone)/button  [button]")));
+			Assert.Equal(3, Rows("productListButtonPrefab", "[button]"));
 			Assert.Contains("ShopManager/iapRestoreButton", Show());
 			Assert.DoesNotContain("refreshButton", Show());
 			Assert.Equal(3, IAPManager.Instance.ProductDict.Count);
@@ -156,7 +160,7 @@ namespace Game.Tests
 			Assert.Contains("●OnPurchaseFailed : PaymentDeclined", Debug.Errors);
 			Assert.Equal(0, Owned(8));
 			Assert.False(Game.PlayerInfo.IsIAPPurchased(102));
-			Assert.Equal(3, Show().Split('\n').Count(l => l.Contains("productListButtonPrefab(Clone)/button  [button]")));
+			Assert.Equal(3, Rows("productListButtonPrefab", "[button]"));
 		}
 
 		[Fact]
@@ -170,7 +174,7 @@ namespace Game.Tests
 			Run(0.5f);
 			Assert.Equal(3, Owned(8));
 			Assert.True(Game.PlayerInfo.IsIAPPurchased(102));
-			Assert.Single(Show().Split('\n'), l => l.Contains("productListButtonPrefab(Clone)/button  [button (disabled)]"));
+			Assert.Equal(1, Rows("productListButtonPrefab", "[button (disabled)]"));
 
 			Click("iapRestoreButton");
 			Run(0.5f);
