@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using CameraWork;
 using UnityEngine.PostProcessing;
+using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using CommonLibrary;
 using Lorvolin;
@@ -50,8 +50,8 @@ namespace Host
 				.Setup(MenuCanvas);
 			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
-			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
-			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
+			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager)).Setup(MenuCanvas);
 			SceneManager.Register("Gacha", typeof(GachaManager));
 			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel)).Setup(MenuCanvas);
 			SceneManager.Register("Exchange", typeof(ExchangeManager)).Setup(MenuCanvas);
@@ -101,10 +101,10 @@ namespace Host
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
 		}
 
-		/// <summary> 最初のルートの子の Canvas（メニューのシーンは BattleUI の Canvas のカメラを引き継ぐ） </summary>
+		/// <summary> メニューのシーンは最初のルートの子にキャンバスを持つ（MenuManagerBase がカメラを差し替える） </summary>
 		static void MenuCanvas(GameObject[] roots)
 		{
-			new GameObject("Canvas", typeof(Canvas)).transform.SetParent(roots[0].transform, false);
+			new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>
