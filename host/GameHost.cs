@@ -42,9 +42,11 @@ namespace Host
 			return string.Join("/", parts);
 		}
 
-		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す </summary>
+		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す。同名が並ぶときは末尾の "#N" で N 番目 </summary>
 		public static GameObject Find(string path)
 		{
+			int h = path.LastIndexOf('#'), nth = 0;
+			if (h > 0 && int.TryParse(path.Substring(h + 1), out nth)) path = path.Substring(0, h);
 			var all = Active().ToList();
 			var exact = all.Where(g => PathOf(g) == path).ToList();
 			if (exact.Count == 1) return exact[0];
@@ -52,6 +54,7 @@ namespace Host
 			var usable = hits.Where(g => g.GetComponent<Selectable>() != null || g.GetComponent<IPointerDownHandler>() != null).ToList();
 			if (usable.Count == 1) return usable[0];
 			if (hits.Count == 1) return hits[0];
+			if (nth > 0 && nth <= hits.Count) return hits[nth - 1];
 			if (hits.Count == 0) throw new ArgumentException("no active object: " + path);
 			throw new ArgumentException("ambiguous: " + path + "\n  " + string.Join("\n  ", hits.Select(PathOf)));
 		}

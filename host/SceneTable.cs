@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using CameraWork;
 using UnityEngine.PostProcessing;
 using UnityStandardAssets.ImageEffects;
@@ -40,7 +41,9 @@ namespace Host
 				.Set("BattleUIManager/specialSkillButtonController2", "attackType", BattleAttackType.SpecialSkill)
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
-				.Length("SupportCharaSelectPopupController.charaImages", 3);
+				.Length("SupportCharaSelectPopupController.charaImages", 3)
+				.Set("BattleUIManager", "suppressionSuccessEffectPrefab", "Effect/SuppressionSuccess")
+				.Set("BattleUIManager", "suppressionFailureEffectPrefab", "Effect/SuppressionFailure");
 			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
 			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
@@ -49,7 +52,9 @@ namespace Host
 			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
 			SceneManager.Register("Exchange", typeof(ExchangeManager));
 			SceneManager.Register("Shop", typeof(ShopManager));
-			SceneManager.Register("SuppressionList", typeof(SuppressionListManager));
+			SceneManager.Register("SuppressionList", typeof(SuppressionListManager)).Setup(MenuCanvas)
+				.Under("SuppressionEnemyListButtonController.restTimeText", "cooltimeGroupTr")
+				.Under("SuppressionEnemyInfoPopupController.restTimeText", "restTimeGroupTr");
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
 			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager)).Setup(MainCamera);
 			SceneManager.Register("BattleUISampleScene", typeof(Sample.SampleBattleUIManager));
@@ -66,6 +71,12 @@ namespace Host
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
+		}
+
+		/// <summary> メニューのキャンバス（MenuManagerBase が BattleUI のカメラに付け替える） </summary>
+		static void MenuCanvas(GameObject[] roots)
+		{
+			new GameObject("Canvas", typeof(Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

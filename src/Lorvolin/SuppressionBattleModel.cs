@@ -94,7 +94,7 @@ namespace Lorvolin
                     var percent = beated ? item.Percent : item.Percent / 2;
 
                     //ドロップ判定
-                    if (num <= percent)
+                    if (num < percent)
                     {
                         // The quantity comes straight from the master and is not reduced on a
                         // loss.

@@ -237,6 +237,9 @@ namespace UnityEngine.SceneManagement
 		/// <summary> "型名.フィールド名" の配列・リストの長さ（プレハブにも効く） </summary>
 		public SceneDefinition Length(string typeAndField, int length) { FieldFiller.Lengths[typeAndField] = length; return this; }
 
+		/// <summary> "型名.フィールド名" のオブジェクトを、同じ持ち主の別のフィールドのオブジェクトの子にする（プレハブにも効く） </summary>
+		public SceneDefinition Under(string typeAndField, string parentField) { FieldFiller.Parents[typeAndField] = parentField; return this; }
+
 		/// <summary> 構築後の追加設定（タグなど） </summary>
 		public SceneDefinition Setup(Action<GameObject[]> action) { SetupAction += action; return this; }
 
@@ -463,6 +466,7 @@ namespace UnityEngine.SceneManagement
 	public static class FieldFiller
 	{
 		internal static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>();
+		internal static readonly Dictionary<string, string> Parents = new Dictionary<string, string>();
 
 		internal static void Fill(Component c, SceneDefinition def, List<Component> roots, int depth)
 		{
@@ -490,6 +494,12 @@ namespace UnityEngine.SceneManagement
 					for (int i = 0; i < n; i++) list[i] = asset ? Resources.Placeholder(et, f.Name + i) : Make(f.Name + i, et, c, def, roots, depth);
 					f.SetValue(c, list);
 				}
+			}
+			foreach (var f in Serializer.SerializedFields(c.GetType()))
+			{
+				if (!Parents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var p)) continue;
+				var parent = (Component)Serializer.SerializedFields(c.GetType()).First(x => x.Name == p).GetValue(c);
+				((Component)f.GetValue(c)).transform.SetParent(parent.transform, false);
 			}
 		}
 
