@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using CameraWork;
 using UnityEngine.PostProcessing;
+using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using CommonLibrary;
 using Lorvolin;
@@ -12,8 +12,15 @@ namespace Host
 	/// <summary> シーン名と、そのシーンが持つルートのコンポーネント（シーンファイルの代わり） </summary>
 	public static class SceneTable
 	{
+		static bool registered;
+
 		public static void Register()
 		{
+			if (registered) return;
+			registered = true;
+			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
+			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
+			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -52,14 +59,44 @@ namespace Host
 			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
 			SceneManager.Register("Exchange", typeof(ExchangeManager));
 			SceneManager.Register("Shop", typeof(ShopManager));
-			SceneManager.Register("SuppressionList", typeof(SuppressionListManager)).Setup(MenuCanvas)
-				.Under("SuppressionEnemyListButtonController.restTimeText", "cooltimeGroupTr")
-				.Under("SuppressionEnemyInfoPopupController.restTimeText", "restTimeGroupTr");
+			SceneManager.Register("SuppressionList", typeof(SuppressionListManager)).Setup(MenuCanvas);
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
-			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager)).Setup(MainCamera);
+			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager), typeof(BattleSkyboxManager), typeof(ImageCaptureManager))
+				.Setup(MainCamera)
+				.Setup(roots => roots[0].AddComponent<PostProcessingBehaviour>())
+				.Setup(roots => roots[0].AddComponent<SunShafts>())
+				.Set("BattleSkyboxManager", "skyboxSettings", "BattleSkyboxSettings")
+				.Set("BattleSampleManager", "bossBattleBgm", "Bgm/Battle4")
+				.Set("BattleSampleManager", "semiTransparentMaterial", "SemiTransparent")
+				.Set("BattleSampleManager", "screenShotRenderTexture", "ScreenShot")
+				.Set("BattleSampleManager", "hitEffect", "Effect/Hit")
+				.Setup(roots => Object.Instantiate(Resources.Load<EnemyController>("Enemy/Kinoko"), SceneDefinition.Find(roots, "BattleSampleManager/enemyHolderTr").transform, false))
+				.Link("BattleSampleManager", "enemyController", "BattleSampleManager/enemyHolderTr/Kinoko(Clone)")
+				.Link("BattleSampleManager/cameraWorkExecutor", "cameraTr", "Main Camera")
+				.Setup(roots => SceneDefinition.Find(roots, "BattleSampleManager/cameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>());
 			SceneManager.Register("BattleUISampleScene", typeof(Sample.SampleBattleUIManager));
-			SceneManager.Register("Scene1", typeof(Camera), typeof(Sample.Scene1Manager)).Setup(MainCamera);
-			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager));
+			SceneManager.Register("Scene1", typeof(Camera), typeof(Sample.Scene1Manager))
+				.Setup(MainCamera)
+				.Set("Scene1Manager", "cameraWorkObject", "CameraWork/Skill")
+				.Setup(roots => Object.Instantiate(Resources.Load<BattleCharaController>("BattleCharacter/Haru"), SceneDefinition.Find(roots, "Scene1Manager/charaHolderTr").transform, false))
+				.Link("Scene1Manager/cameraWorkExecutor", "cameraTr", "Main Camera")
+				.Setup(roots => SceneDefinition.Find(roots, "Scene1Manager/cameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>());
+			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager))
+				.Set("VoiceCheckerManager", "battleCharaMaster", "Master/BattleCharaMaster")
+				.Set("VoiceCheckerManager", "bgm", "Bgm/Battle1");
+		}
+
+		/// <summary> 環境設定：空の4つのトグルは1つのグループ </summary>
+		static void SkyToggleGroup(EnvironmentSettingsPopupController popup)
+		{
+			var group = popup.gameObject.AddComponent<ToggleGroup>();
+			foreach (var name in new[] { "legacySkyboxToggle", "noonSkyboxToggle", "eveningSkyboxToggle", "nightSkyboxToggle" }) popup.transform.Find(name).GetComponent<Toggle>().group = group;
+		}
+
+		/// <summary> フィールドの部品を同じ持ち主の別の部品の下に置く（残り時間の文字はその枠の中） </summary>
+		static void Nest(Component owner, string child, string parent)
+		{
+			owner.transform.Find(child).SetParent(owner.transform.Find(parent), false);
 		}
 
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>

@@ -237,9 +237,6 @@ namespace UnityEngine.SceneManagement
 		/// <summary> "型名.フィールド名" の配列・リストの長さ（プレハブにも効く） </summary>
 		public SceneDefinition Length(string typeAndField, int length) { FieldFiller.Lengths[typeAndField] = length; return this; }
 
-		/// <summary> "型名.フィールド名" のオブジェクトを、同じ持ち主の別のフィールドのオブジェクトの子にする（プレハブにも効く） </summary>
-		public SceneDefinition Under(string typeAndField, string parentField) { FieldFiller.Parents[typeAndField] = parentField; return this; }
-
 		/// <summary> 構築後の追加設定（タグなど） </summary>
 		public SceneDefinition Setup(Action<GameObject[]> action) { SetupAction += action; return this; }
 
@@ -352,6 +349,9 @@ namespace UnityEngine.SceneManagement
 			table[name] = def;
 			return def;
 		}
+
+		/// <summary> その型のスクリプトを持つオブジェクト（シーンとプレハブ）が組み立てられたあとの設定（プレハブが持つ値・部品） </summary>
+		public static void Prefab<T>(Action<T> setup) where T : Component { FieldFiller.PrefabSetups.Add((typeof(T), c => setup((T)c))); }
 
 		/// <summary> 登録済みのシーン名 </summary>
 		public static IEnumerable<string> RegisteredNames { get { return table.Keys; } }
@@ -466,7 +466,6 @@ namespace UnityEngine.SceneManagement
 	public static class FieldFiller
 	{
 		internal static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>();
-		internal static readonly Dictionary<string, string> Parents = new Dictionary<string, string>();
 
 		internal static void Fill(Component c, SceneDefinition def, List<Component> roots, int depth)
 		{
@@ -495,13 +494,10 @@ namespace UnityEngine.SceneManagement
 					f.SetValue(c, list);
 				}
 			}
-			foreach (var f in Serializer.SerializedFields(c.GetType()))
-			{
-				if (!Parents.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var p)) continue;
-				var parent = (Component)Serializer.SerializedFields(c.GetType()).First(x => x.Name == p).GetValue(c);
-				((Component)f.GetValue(c)).transform.SetParent(parent.transform, false);
-			}
+			foreach (var (type, setup) in PrefabSetups) if (type.IsInstanceOfType(c)) setup(c);
 		}
+
+		internal static readonly List<(Type, Action<Component>)> PrefabSetups = new List<(Type, Action<Component>)>();
 
 		static Object Make(string name, Type type, Component owner, SceneDefinition def, List<Component> roots, int depth)
 		{
@@ -513,6 +509,8 @@ namespace UnityEngine.SceneManagement
 			if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) type = Concrete(type);
 			var comp = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
 			Dress(comp);
+			// Unity の既定のボタンは子に Text を持つ
+			if (comp is UnityEngine.UI.Button) new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(go.transform, false);
 			Fill(comp, def, roots, depth + 1);
 			return comp;
 		}

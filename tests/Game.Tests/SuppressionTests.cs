@@ -12,8 +12,8 @@ namespace Game.Tests
 	/// <summary> 討伐戦：敵とメンバーの選択、勝利・時間切れ・離脱、報酬とクールタイム </summary>
 	public class SuppressionTests : GameTestBase
 	{
-		const string EnemyButton = "enemyListButtonPrefab(Clone)/button#";
-		const string CharaButton = "charaButtonPrefab(Clone)/button#";
+		const string EnemyButton = "enemyListButtonPrefab(Clone)[{0}]/button";
+		const string CharaButton = "charaButtonPrefab(Clone)[{0}]/button";
 		const string MemberYes = "suppressionMemberSelectPopupPrefab(Clone)/yesButton";
 		const string ResultClose = "suppressionResultItemListPopupPrefab(Clone)/closeButton";
 		const string Header = "SuppressionHeaderManager(Clone)/restTimeText";
@@ -34,23 +34,23 @@ namespace Game.Tests
 			RunUntil(() => Show().Contains("charaUIController1/nameText"));
 		}
 
-		/// <summary> 一覧から敵の情報を開き、はいでメンバー選択へ </summary>
-		void OpenMembers(int row)
+		/// <summary> 一覧の index 番目（0 から）の敵の情報を開き、はいでメンバー選択へ </summary>
+		void OpenMembers(int index)
 		{
 			Click("suppressionButton");
 			RunUntil(() => Show().Contains("Lv20〜"));
-			Click(EnemyButton + row);
+			Click(string.Format(EnemyButton, index));
 			Run(0.6f);
 			Click("suppressionEnemyInfoPopupPrefab(Clone)/yesButton");
 			Run(0.6f);
 		}
 
 		/// <summary> 二人を選んで出撃し、討伐戦が始まるまで進める </summary>
-		void Depart(int row, int first, int second)
+		void Depart(int index, int first, int second)
 		{
-			OpenMembers(row);
-			Click(CharaButton + first);
-			Click(CharaButton + second);
+			OpenMembers(index);
+			Click(string.Format(CharaButton, first));
+			Click(string.Format(CharaButton, second));
 			Run(0.6f);
 			Click(MemberYes);
 			Run(0.6f);
@@ -65,20 +65,20 @@ namespace Game.Tests
 			Click("suppressionButton");
 			RunUntil(() => Show().Contains("recommendLvText  \"Lv20〜\""));
 			Assert.Contains("nameText  \"ヤミノオウ\"", Show());
-			Click(EnemyButton + 1);
+			Click(string.Format(EnemyButton, 0));
 			Run(0.6f);
 			var s = Show();
 			Assert.Contains("speciesText  \"影/闇\"", s);
 			Assert.Contains("timeLimitText  \"00:00:30\"", s);
 			Assert.Contains("coolTimeText  \"00:01:00\"", s);
 			Assert.Contains("gimmick1Text  \"なし\"", s);
-			Assert.Equal(3, Count("itemHolderTr/itemIconPrefab(Clone)/button"));
+			Assert.Equal(3, Count("itemHolderTr/itemIconPrefab(Clone)"));
 
 			Click("suppressionEnemyInfoPopupPrefab(Clone)/yesButton");
 			Run(0.6f);
-			Click(CharaButton + 2);
+			Click(string.Format(CharaButton, 1));
 			Assert.Contains(MemberYes + "  [button (disabled)]", Show());
-			Click(CharaButton + 1);
+			Click(string.Format(CharaButton, 0));
 			Run(0.6f);
 			Click(MemberYes);
 			Run(0.6f);
@@ -104,11 +104,11 @@ namespace Game.Tests
 		{
 			StartBattle();
 			GameManager.Instance.GetBattleCharaOwnDataById(2).SetExpedition(1, 600);
-			OpenMembers(3);
+			OpenMembers(2);
 			var s = Show();
 			Assert.Contains("situationText  \"出撃不可\"", s);
 			Assert.Contains("situationText  \"探索中\"", s);
-			Assert.Equal(2, Count(CharaButton.TrimEnd('#') + "  [button (disabled)]"));
+			Assert.Equal(2, Count("/button  [button (disabled)]"));
 			Assert.Contains(MemberYes + "  [button (disabled)]", s);
 		}
 
@@ -116,7 +116,7 @@ namespace Game.Tests
 		public void AWinCountsTheBeatGivesTheRewardsAndRestoresTheNormalPair()
 		{
 			StartBattle();
-			Depart(1, 2, 1);
+			Depart(0, 1, 0);
 			int gold = Player.Gold;
 			RunUntil(() => Show().Contains(ResultClose), 40);
 			Assert.Equal(1, Info(1).BeatCount);
@@ -137,7 +137,7 @@ namespace Game.Tests
 		public void ATimeOutAboveHalfHpGivesNothingAndInvalidElementsBarelyHurt()
 		{
 			StartBattle();
-			Depart(2, 1, 2);
+			Depart(1, 0, 1);
 			var logic = SingletonClass<BattleLogicProcessor>.Instance;
 			var haru = SingletonClass<BattleModel>.Instance.GetCurrentBattleCharaData(1);
 			// 有効属性は光と火：ハルの通常攻撃（破魔）は 1%、光のスキルは通る
@@ -161,12 +161,12 @@ namespace Game.Tests
 			// 半減しても必ず出る確率にしておく
 			foreach (var row in MasterDataManager.Instance.GetSuppressionItemMasterListById(2)) row.Percent = 200;
 			int exp = Player.Exp;
-			Depart(2, 1, 2);
+			Depart(1, 0, 1);
 			SingletonClass<BattleModel>.Instance.CurrentEnemyData.GetDamaged(600000);
 			RunUntil(() => Show().Contains(ResultClose), 40);
 			Assert.Equal(exp + 2000, Player.Exp);
 			Assert.Equal(1, GameManager.Instance.GetItemOwnDataById(44).Quantity);
-			Assert.Equal(2, Count("itemButtonPrefab(Clone)/quantityText"));
+			Assert.Equal(2, Count("/quantityText"));
 			Assert.Equal(0, Info(2).BeatCount);
 		}
 
@@ -174,7 +174,7 @@ namespace Game.Tests
 		public void EscapeAsksThenReturnsWithoutRewardOrBeatAndKeepsTheCooldown()
 		{
 			StartBattle();
-			Depart(1, 1, 2);
+			Depart(0, 0, 1);
 			int gold = Player.Gold;
 			Click("escapeButton");
 			Run(0.6f);
@@ -196,7 +196,7 @@ namespace Game.Tests
 			GameManager.Instance.UpdateSuppressionCoolTime(1, 90);
 			Click("suppressionButton");
 			RunUntil(() => Show().Contains("restTimeText  \"00:01:29\""));
-			Click(EnemyButton + 1);
+			Click(string.Format(EnemyButton, 0));
 			Run(0.6f);
 			Assert.Contains("suppressionEnemyInfoPopupPrefab(Clone)/yesButton  [button (disabled)]", Show());
 			Assert.Contains("restTimeGroupTr/restTimeText  \"00:01:2", Show());
