@@ -214,7 +214,7 @@ namespace Game.Tests
 			RunUntil(() => ActiveScene() == "Title");
 			var model = SuppressionBattleModel.Instance;
 			model.SetSuppressionEnemyData(1);
-			// 1: お金 100%、43: 絹の布 60%（レア度2）、45: 虹の宝石 50%（レア度4）
+			// 1: お金 100%、43: 絹の布（レア度2、ここでは 1%）、45: 虹の宝石 50%（レア度4）
 			MasterDataManager.Instance.GetSuppressionItemMasterListById(1)[1].Percent = 1;
 			int[] win = new int[50], loss = new int[50];
 			for (int seed = 0; seed < 400; seed++)
