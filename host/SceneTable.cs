@@ -50,11 +50,12 @@ namespace Host
 				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3)
 				.Set("BattleUIManager", "suppressionSuccessEffectPrefab", "Effect/SuppressionSuccess")
-				.Set("BattleUIManager", "suppressionFailureEffectPrefab", "Effect/SuppressionFailure");
+				.Set("BattleUIManager", "suppressionFailureEffectPrefab", "Effect/SuppressionFailure")
+				.Setup(MenuCanvas);
 			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
-			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
-			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
+			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager)).Setup(MenuCanvas);
 			SceneManager.Register("Gacha", typeof(GachaManager));
 			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
 			SceneManager.Register("Exchange", typeof(ExchangeManager));
@@ -110,10 +111,10 @@ namespace Host
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
 		}
 
-		/// <summary> メニューのキャンバス（MenuManagerBase が BattleUI のカメラに付け替える） </summary>
+		/// <summary> メニューのシーンは最初のルートの子にキャンバスを持つ（MenuManagerBase がカメラを差し替える） </summary>
 		static void MenuCanvas(GameObject[] roots)
 		{
-			new GameObject("Canvas", typeof(Canvas)).transform.SetParent(roots[0].transform, false);
+			new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>
