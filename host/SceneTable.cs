@@ -21,6 +21,8 @@ namespace Host
 			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
 			SortingLayer.Add("Tutorial");
 			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
+			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
+			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -49,6 +51,8 @@ namespace Host
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3)
+				.Set("BattleUIManager", "suppressionSuccessEffectPrefab", "Effect/SuppressionSuccess")
+				.Set("BattleUIManager", "suppressionFailureEffectPrefab", "Effect/SuppressionFailure")
 				.Setup(MenuCanvas);
 			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel)).Setup(MenuCanvas);
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager)).Setup(MenuCanvas);
@@ -90,6 +94,12 @@ namespace Host
 		{
 			var group = popup.gameObject.AddComponent<ToggleGroup>();
 			foreach (var name in new[] { "legacySkyboxToggle", "noonSkyboxToggle", "eveningSkyboxToggle", "nightSkyboxToggle" }) popup.transform.Find(name).GetComponent<Toggle>().group = group;
+		}
+
+		/// <summary> フィールドの部品を同じ持ち主の別の部品の下に置く（残り時間の文字はその枠の中） </summary>
+		static void Nest(Component owner, string child, string parent)
+		{
+			owner.transform.Find(child).SetParent(owner.transform.Find(parent), false);
 		}
 
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>
