@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using CameraWork;
 using UnityEngine.PostProcessing;
+using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using CommonLibrary;
 using Lorvolin;
@@ -11,8 +12,25 @@ namespace Host
 	/// <summary> シーン名と、そのシーンが持つルートのコンポーネント（シーンファイルの代わり） </summary>
 	public static class SceneTable
 	{
+		static bool registered;
+
 		public static void Register()
 		{
+			if (registered) return;
+			registered = true;
+			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
+			SortingLayer.Add("Tutorial");
+			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
+			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
+			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
+			SceneManager.Prefab<BattleCharaListButtonController>(b => Group(b, "lvGroup", "lvText", "lvUpCostText", "lvUpButton"));
+			SceneManager.Prefab<SupportCharaListButtonController>(b => Group(b, "lvGroup", "lvText", "lvUpCostText", "lvUpButton"));
+			SceneManager.Prefab<BattleCharaInfoUIController>(CharaInfoPages);
+			SceneManager.Prefab<CharaInfoManager>(m =>
+			{
+				Group(m, "battleCharaUI", "switchInfoButton", "releaseSealButton", "belongingsPowerUpButton", "protectionJewelButton", "battleCharaReviveButton");
+				Group(m, "supportCharaUI", "awakeningButton", "evolutionButton");
+			});
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -40,25 +58,19 @@ namespace Host
 				.Set("BattleUIManager/specialSkillButtonController2", "attackType", BattleAttackType.SpecialSkill)
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
-				.Length("SupportCharaSelectPopupController.charaImages", 3);
-			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel))
-				.Setup(MenuCanvas)
-				.Setup(Under("CharaListManager/battleCharaListButtonPrefab/lvGroup", "lvText", "lvUpCostText", "lvUpButton"))
-				.Setup(Under("CharaListManager/supportCharaListButtonPrefab/lvGroup", "lvText", "lvUpCostText", "lvUpButton"));
-			SceneManager.Register("CharaInfo", typeof(CharaInfoManager))
-				.Setup(MenuCanvas)
-				.Setup(Under("CharaInfoManager/battleCharaUI/mainInfoGroupTr", "charaNameText", "attackEffectText", "lvText", "speciesText", "powerText", "speedText", "dexText", "luckText"))
-				.Setup(Under("CharaInfoManager/battleCharaUI/subInfoGroupTr", "attack2NameText", "attack2LvText", "attack2RateText", "attack3NameText", "attack3LvText", "attack3RateText",
-					"sealReleasedCountText", "belongingsLvText", "attendedSupportCharaHolderTr"))
-				.Setup(Under("CharaInfoManager/battleCharaUI", "switchInfoButton", "releaseSealButton", "belongingsPowerUpButton", "protectionJewelButton", "battleCharaReviveButton"))
-				.Setup(Under("CharaInfoManager/supportCharaUI", "awakeningButton", "evolutionButton"));
-			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
-			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
-			SceneManager.Register("Gacha", typeof(GachaManager));
-			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
-			SceneManager.Register("Exchange", typeof(ExchangeManager));
-			SceneManager.Register("Shop", typeof(ShopManager));
-			SceneManager.Register("SuppressionList", typeof(SuppressionListManager));
+				.Length("SupportCharaSelectPopupController.charaImages", 3)
+				.Set("BattleUIManager", "suppressionSuccessEffectPrefab", "Effect/SuppressionSuccess")
+				.Set("BattleUIManager", "suppressionFailureEffectPrefab", "Effect/SuppressionFailure")
+				.Setup(MenuCanvas);
+			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("CharaInfo", typeof(CharaInfoManager)).Setup(MenuCanvas);
+			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager)).Setup(MenuCanvas);
+			SceneManager.Register("Gacha", typeof(GachaManager)).Setup(MenuCanvas);
+			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("Exchange", typeof(ExchangeManager)).Setup(MenuCanvas);
+			SceneManager.Register("Shop", typeof(ShopManager)).Setup(MenuCanvas);
+			SceneManager.Register("SuppressionList", typeof(SuppressionListManager)).Setup(MenuCanvas);
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
 			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager), typeof(BattleSkyboxManager), typeof(ImageCaptureManager))
 				.Setup(MainCamera)
@@ -85,6 +97,33 @@ namespace Host
 				.Set("VoiceCheckerManager", "bgm", "Bgm/Battle1");
 		}
 
+		/// <summary> 環境設定：空の4つのトグルは1つのグループ </summary>
+		static void SkyToggleGroup(EnvironmentSettingsPopupController popup)
+		{
+			var group = popup.gameObject.AddComponent<ToggleGroup>();
+			foreach (var name in new[] { "legacySkyboxToggle", "noonSkyboxToggle", "eveningSkyboxToggle", "nightSkyboxToggle" }) popup.transform.Find(name).GetComponent<Toggle>().group = group;
+		}
+
+		/// <summary> フィールドの部品を同じ持ち主の別の部品の下に置く（残り時間の文字はその枠の中） </summary>
+		static void Nest(Component owner, string child, string parent)
+		{
+			owner.transform.Find(child).SetParent(owner.transform.Find(parent), false);
+		}
+
+		/// <summary> 同じ持ち主の部品をまとめて parent の下に置く </summary>
+		static void Group(Component owner, string parent, params string[] children)
+		{
+			foreach (var child in children) Nest(owner, child, parent);
+		}
+
+		/// <summary> キャラ詳細の2ページ：基礎情報と、技・封印・所持品・お供 </summary>
+		static void CharaInfoPages(BattleCharaInfoUIController ui)
+		{
+			Group(ui, "mainInfoGroupTr", "charaNameText", "attackEffectText", "lvText", "speciesText", "powerText", "speedText", "dexText", "luckText");
+			Group(ui, "subInfoGroupTr", "attack2NameText", "attack2LvText", "attack2RateText", "attack3NameText", "attack3LvText", "attack3RateText",
+				"sealReleasedCountText", "belongingsLvText", "attendedSupportCharaHolderTr");
+		}
+
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>
 		static void BattleLayout(GameObject[] roots)
 		{
@@ -96,20 +135,10 @@ namespace Host
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
 		}
 
-		/// <summary> メニューのキャンバス（MenuManagerBase が BattleUI のカメラに付け替える） </summary>
+		/// <summary> メニューのシーンは最初のルートの子にキャンバスを持つ（MenuManagerBase がカメラを差し替える） </summary>
 		static void MenuCanvas(GameObject[] roots)
 		{
-			new GameObject("Canvas", typeof(UnityEngine.UI.Canvas)).transform.SetParent(roots[0].transform, false);
-		}
-
-		/// <summary> シーンの階層：path の兄弟 names を path の下へ移す </summary>
-		static System.Action<GameObject[]> Under(string path, params string[] names)
-		{
-			return roots =>
-			{
-				var t = SceneDefinition.Find(roots, path).transform;
-				foreach (var n in names) t.parent.Find(n).SetParent(t, false);
-			};
+			new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

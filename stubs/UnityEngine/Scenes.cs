@@ -240,13 +240,12 @@ namespace UnityEngine.SceneManagement
 		/// <summary> 構築後の追加設定（タグなど） </summary>
 		public SceneDefinition Setup(Action<GameObject[]> action) { SetupAction += action; return this; }
 
-		/// <summary> シーン内のパス（先頭はルートの名前）のオブジェクト。子に無い名前はその名のフィールドのプレハブ </summary>
+		/// <summary> シーン内のパス（先頭はルートの名前）のオブジェクト </summary>
 		public static GameObject Find(GameObject[] roots, string path)
 		{
 			var parts = path.Split('/');
 			var t = roots.First(r => r.name == parts[0]).transform;
-			foreach (var p in parts.Skip(1)) t = t.Find(p) ?? Cloner.GameObjectOf(t.GetComponents<Component>()
-				.Select(c => Serializer.SerializedFields(c.GetType()).FirstOrDefault(f => f.Name == p)?.GetValue(c) as Object).FirstOrDefault(o => o != null)).transform;
+			foreach (var p in parts.Skip(1)) t = t.Find(p);
 			return t.gameObject;
 		}
 
@@ -350,6 +349,9 @@ namespace UnityEngine.SceneManagement
 			table[name] = def;
 			return def;
 		}
+
+		/// <summary> その型のスクリプトを持つオブジェクト（シーンとプレハブ）が組み立てられたあとの設定（プレハブが持つ値・部品） </summary>
+		public static void Prefab<T>(Action<T> setup) where T : Component { FieldFiller.PrefabSetups.Add((typeof(T), c => setup((T)c))); }
 
 		/// <summary> 登録済みのシーン名 </summary>
 		public static IEnumerable<string> RegisteredNames { get { return table.Keys; } }
@@ -492,7 +494,10 @@ namespace UnityEngine.SceneManagement
 					f.SetValue(c, list);
 				}
 			}
+			foreach (var (type, setup) in PrefabSetups) if (type.IsInstanceOfType(c)) setup(c);
 		}
+
+		internal static readonly List<(Type, Action<Component>)> PrefabSetups = new List<(Type, Action<Component>)>();
 
 		static Object Make(string name, Type type, Component owner, SceneDefinition def, List<Component> roots, int depth)
 		{
