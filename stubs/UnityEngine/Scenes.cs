@@ -185,7 +185,8 @@ namespace UnityEngine
 		{
 			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), length);
 			var l = (IList)Activator.CreateInstance(t);
-			for (int i = 0; i < length; i++) l.Add(null);
+			var et = ElementType(t);
+			for (int i = 0; i < length; i++) l.Add(et.IsValueType ? Activator.CreateInstance(et) : null);
 			return l;
 		}
 

@@ -36,6 +36,7 @@ namespace Game.Tests
 			OpenItemList(onSave);
 			Click("shopButton");
 			RunUntil(() => Show().Contains("ShopManager/refreshTimeText"));
+			Run(0.1f);
 		}
 
 		/// <summary> 商品名の行のボタンを押す </summary>

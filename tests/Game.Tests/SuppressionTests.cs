@@ -119,6 +119,7 @@ namespace Game.Tests
 			Depart(0, 1, 0);
 			int gold = Player.Gold;
 			RunUntil(() => Show().Contains(ResultClose), 40);
+			Run(0.1f);
 			Assert.Equal(1, Info(1).BeatCount);
 			Assert.True(SuppressionBattleModel.Instance.IsWithInTimeLimit);
 			Assert.Contains("quantityText  \"x1000\"", Show());
@@ -146,6 +147,7 @@ namespace Game.Tests
 			Assert.Contains("useItemButton  [button (disabled)]", Show());
 
 			RunUntil(() => Show().Contains(ResultClose), 40);
+			Run(0.1f);
 			Assert.False(SuppressionBattleModel.Instance.IsWithInTimeLimit);
 			Assert.True(SingletonClass<BattleModel>.Instance.CurrentEnemyData.HpRate >= 0.5f);
 			Assert.DoesNotContain("itemButtonPrefab(Clone)", Show());
@@ -164,6 +166,7 @@ namespace Game.Tests
 			Depart(1, 0, 1);
 			SingletonClass<BattleModel>.Instance.CurrentEnemyData.GetDamaged(600000);
 			RunUntil(() => Show().Contains(ResultClose), 40);
+			Run(0.1f);
 			Assert.Equal(exp + 2000, Player.Exp);
 			Assert.Equal(1, GameManager.Instance.GetItemOwnDataById(44).Quantity);
 			Assert.Equal(2, Count("/quantityText"));
