@@ -42,9 +42,16 @@ namespace Host
 			return string.Join("/", parts);
 		}
 
-		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す </summary>
+		/// <summary> パス（末尾の一意な部分でもよい）でアクティブなオブジェクトを探す。同じパスが並ぶときは "PATH#N"（N 番目） </summary>
 		public static GameObject Find(string path)
 		{
+			int hash = path.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int nth))
+			{
+				var same = Active().Where(g => ("/" + PathOf(g)).EndsWith("/" + path.Substring(0, hash))).ToList();
+				if (nth < 1 || nth > same.Count) throw new ArgumentException("no active object: " + path);
+				return same[nth - 1];
+			}
 			var all = Active().ToList();
 			var exact = all.Where(g => PathOf(g) == path).ToList();
 			if (exact.Count == 1) return exact[0];
@@ -53,7 +60,7 @@ namespace Host
 			if (usable.Count == 1) return usable[0];
 			if (hits.Count == 1) return hits[0];
 			if (hits.Count == 0) throw new ArgumentException("no active object: " + path);
-			throw new ArgumentException("ambiguous: " + path + "\n  " + string.Join("\n  ", hits.Select(PathOf)));
+			throw new ArgumentException("ambiguous: " + path + " (use " + path + "#N)\n  " + string.Join("\n  ", hits.Select(PathOf)));
 		}
 
 		public static void Click(string path)
@@ -104,9 +111,20 @@ namespace Host
 		public static string Show()
 		{
 			var sb = new StringBuilder();
+			var cam = Camera.main;
 			foreach (var go in Active())
 			{
-				if (!(go.transform is RectTransform)) continue;
+				if (!(go.transform is RectTransform))
+				{
+					// メインカメラに映る、タグ付きで当たり判定のある3Dオブジェクト（tap で触れる）
+					var col = go.GetComponent<Collider>();
+					if (cam != null && col != null && col.enabled && !go.CompareTag("Untagged") && (cam.cullingMask & (1 << go.layer)) != 0)
+					{
+						var p = cam.WorldToViewportPoint(go.transform.position);
+						if (p.z > 0 && p.x >= 0 && p.x <= 1 && p.y >= 0 && p.y <= 1) sb.AppendLine(PathOf(go) + "  [tap]");
+					}
+					continue;
+				}
 				string line = null;
 				var text = go.GetComponent<Text>();
 				if (text != null && text.enabled && text.text.Length > 0) line = "\"" + text.text.Replace("\n", "\\n") + "\"";

@@ -25,6 +25,7 @@ namespace Host
 			var clock = Stopwatch.StartNew();
 			long frames = 0;
 			double waitUntil = 0;
+			bool paused = false;
 			while (true)
 			{
 				double now = clock.Elapsed.TotalSeconds;
@@ -39,6 +40,7 @@ namespace Host
 						waitUntil = now + double.Parse(line.Substring(4).Trim(), CultureInfo.InvariantCulture);
 						continue;
 					}
+					if (line == "pause" || line == "resume") paused = line == "pause";
 					try { Console.Write(GameHost.Execute(line)); }
 					catch (Exception e) when (e is ArgumentException || e is InvalidOperationException || e is FormatException) { Console.WriteLine("! " + e.Message); }
 					continue;
@@ -48,7 +50,8 @@ namespace Host
 				if (now < next) Thread.Sleep(TimeSpan.FromSeconds(Math.Min(next - now, 0.01)));
 				else
 				{
-					GameHost.Step();
+					// バックグラウンドの間はフレームが進まない
+					if (!paused) GameHost.Step();
 					frames++;
 				}
 			}

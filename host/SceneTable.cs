@@ -32,12 +32,17 @@ namespace Host
 				.Link("BattleCameraController", "player1Tr", "BattleCharaManager/charaHolder1Tr")
 				.Link("BattleCameraController", "player2Tr", "BattleCharaManager/charaHolder2Tr")
 				.Link("BattleCameraController", "enemiesTr", "EnemyManager/enemyHolderTr")
+				.Set("InBattleBonusManager", "presentBoxPrefabTr", "Bonus/PresentBox")
+				.Set("InBattleBonusManager", "crystalPrefabTr", "Bonus/Crystal")
+				.Set("InBattleBonusManager", "coinPrefabTr", "Bonus/Coin")
+				.Set("InBattleBonusManager", "potionPrefabTr", "Bonus/SkillPotion")
 				.Setup(BattleLayout);
 			SceneManager.Register("BattleUI", typeof(BattleUIManager))
 				.Set("BattleUIManager/skillButtonController1", "attackType", BattleAttackType.Skill)
 				.Set("BattleUIManager/skillButtonController2", "attackType", BattleAttackType.Skill)
 				.Set("BattleUIManager/specialSkillButtonController1", "attackType", BattleAttackType.SpecialSkill)
 				.Set("BattleUIManager/specialSkillButtonController2", "attackType", BattleAttackType.SpecialSkill)
+				.Set("BattleUIManager", "getExtraBonusUIPrefab", "Bonus/GetExtraBonusUI")
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3);
@@ -57,7 +62,7 @@ namespace Host
 			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager));
 		}
 
-		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>
+		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵、20 m 先の上空をボーナスが横切る </summary>
 		static void BattleLayout(GameObject[] roots)
 		{
 			var rig = SceneDefinition.Find(roots, "BattleCameraController").transform;
@@ -65,6 +70,7 @@ namespace Host
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder1Tr").transform.localPosition = new Vector3(-0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
+			SceneDefinition.Find(roots, "InBattleBonusManager/presentBoxHolderTr").transform.localPosition = new Vector3(0f, 3f, 20f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
 		}
 

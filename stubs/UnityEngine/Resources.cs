@@ -47,12 +47,15 @@ namespace UnityEngine
 				if (SceneManagement.FieldFiller.IsUi(type)) go.AddComponent<RectTransform>();
 				var c = go.GetComponent(type) ?? go.AddComponent(type);
 				SceneManagement.FieldFiller.Dress(c);
+				var own = new List<Component>();
 				if (json.HasValue)
 				{
-					Build(go, json.Value);
+					own = Build(go, json.Value);
 					JsonReader.Apply(json.Value, c);
 				}
-				SceneManagement.FieldFiller.FillAsset(c);
+				// "$components" に挙げた根の部品は、プレハブ内のその型のフィールドが指す（プレハブが自分の部品を指すように）
+				foreach (var m in own.OfType<MonoBehaviour>().Where(m => m != c && m.GetType().Assembly != typeof(Object).Assembly)) SceneManagement.FieldFiller.FillAsset(m, own);
+				SceneManagement.FieldFiller.FillAsset(c, own);
 				return c;
 			}
 			if (type == typeof(GameObject) || type == typeof(Object))
@@ -72,15 +75,17 @@ namespace UnityEngine
 			return Placeholder(type, leaf);
 		}
 
-		/// <summary> プレハブの構成："$components"（型名）と "$children"（"$name" を持つ入れ子） </summary>
-		static void Build(GameObject go, JsonElement json)
+		/// <summary> プレハブの構成："$tag"、"$components"（型名）と "$children"（"$name" を持つ入れ子） </summary>
+		static List<Component> Build(GameObject go, JsonElement json)
 		{
+			var named = new List<Component>();
+			if (json.TryGetProperty("$tag", out var tag)) go.tag = tag.GetString();
 			if (json.TryGetProperty("$components", out var comps))
 			{
 				foreach (var n in comps.EnumerateArray())
 				{
 					var t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(x => x.FullName == n.GetString() || x.Name == n.GetString());
-					if (go.GetComponent(t) == null) go.AddComponent(t);
+					named.Add(go.GetComponent(t) ?? go.AddComponent(t));
 				}
 			}
 			if (json.TryGetProperty("$children", out var children))
@@ -92,6 +97,7 @@ namespace UnityEngine
 					Build(child, ch);
 				}
 			}
+			return named;
 		}
 
 		/// <summary> アート資産の空のプレースホルダ </summary>

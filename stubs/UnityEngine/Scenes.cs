@@ -532,7 +532,7 @@ namespace UnityEngine.SceneManagement
 			return typeof(Transform);
 		}
 
-		/// <summary> アセット（プレハブ）のフィールドを埋める </summary>
-		public static void FillAsset(Component c) { Fill(c, null, null, 0); }
+		/// <summary> アセット（プレハブ）のフィールドを埋める。own はプレハブの根の部品 </summary>
+		public static void FillAsset(Component c, List<Component> own) { Fill(c, null, own, 0); }
 	}
 }
