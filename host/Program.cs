@@ -43,6 +43,7 @@ namespace Host
 					if (line == "pause" || line == "resume") paused = line == "pause";
 					try { Console.Write(GameHost.Execute(line)); }
 					catch (Exception e) when (e is ArgumentException || e is InvalidOperationException || e is FormatException) { Console.WriteLine("! " + e.Message); }
+					catch (Exception e) { UnityEngine.Debug.LogException(e); }
 					continue;
 				}
 				if (now >= waitUntil && lines.IsCompleted) break;

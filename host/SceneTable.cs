@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using CameraWork;
 using UnityEngine.PostProcessing;
+using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using CommonLibrary;
 using Lorvolin;
@@ -11,8 +12,17 @@ namespace Host
 	/// <summary> シーン名と、そのシーンが持つルートのコンポーネント（シーンファイルの代わり） </summary>
 	public static class SceneTable
 	{
+		static bool registered;
+
 		public static void Register()
 		{
+			if (registered) return;
+			registered = true;
+			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
+			SortingLayer.Add("Tutorial");
+			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
+			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
+			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -45,21 +55,56 @@ namespace Host
 				.Set("BattleUIManager", "getExtraBonusUIPrefab", "Bonus/GetExtraBonusUI")
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
-				.Length("SupportCharaSelectPopupController.charaImages", 3);
-			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
-			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
-			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
-			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
-			SceneManager.Register("Gacha", typeof(GachaManager));
-			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
-			SceneManager.Register("Exchange", typeof(ExchangeManager));
-			SceneManager.Register("Shop", typeof(ShopManager));
-			SceneManager.Register("SuppressionList", typeof(SuppressionListManager));
+				.Length("SupportCharaSelectPopupController.charaImages", 3)
+				.Set("BattleUIManager", "suppressionSuccessEffectPrefab", "Effect/SuppressionSuccess")
+				.Set("BattleUIManager", "suppressionFailureEffectPrefab", "Effect/SuppressionFailure")
+				.Setup(MenuCanvas);
+			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("CharaInfo", typeof(CharaInfoManager)).Setup(MenuCanvas);
+			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager)).Setup(MenuCanvas);
+			SceneManager.Register("Gacha", typeof(GachaManager)).Setup(MenuCanvas);
+			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("Exchange", typeof(ExchangeManager)).Setup(MenuCanvas);
+			SceneManager.Register("Shop", typeof(ShopManager)).Setup(MenuCanvas);
+			SceneManager.Register("SuppressionList", typeof(SuppressionListManager)).Setup(MenuCanvas);
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
-			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager)).Setup(MainCamera);
+			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager), typeof(BattleSkyboxManager), typeof(ImageCaptureManager))
+				.Setup(MainCamera)
+				.Setup(roots => roots[0].AddComponent<PostProcessingBehaviour>())
+				.Setup(roots => roots[0].AddComponent<SunShafts>())
+				.Set("BattleSkyboxManager", "skyboxSettings", "BattleSkyboxSettings")
+				.Set("BattleSampleManager", "bossBattleBgm", "Bgm/Battle4")
+				.Set("BattleSampleManager", "semiTransparentMaterial", "SemiTransparent")
+				.Set("BattleSampleManager", "screenShotRenderTexture", "ScreenShot")
+				.Set("BattleSampleManager", "hitEffect", "Effect/Hit")
+				.Setup(roots => Object.Instantiate(Resources.Load<EnemyController>("Enemy/Kinoko"), SceneDefinition.Find(roots, "BattleSampleManager/enemyHolderTr").transform, false))
+				.Link("BattleSampleManager", "enemyController", "BattleSampleManager/enemyHolderTr/Kinoko(Clone)")
+				.Link("BattleSampleManager/cameraWorkExecutor", "cameraTr", "Main Camera")
+				.Setup(roots => SceneDefinition.Find(roots, "BattleSampleManager/cameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>());
 			SceneManager.Register("BattleUISampleScene", typeof(Sample.SampleBattleUIManager));
-			SceneManager.Register("Scene1", typeof(Camera), typeof(Sample.Scene1Manager)).Setup(MainCamera);
-			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager));
+			SceneManager.Register("Scene1", typeof(Camera), typeof(Sample.Scene1Manager))
+				.Setup(MainCamera)
+				.Set("Scene1Manager", "cameraWorkObject", "CameraWork/Skill")
+				.Setup(roots => Object.Instantiate(Resources.Load<BattleCharaController>("BattleCharacter/Haru"), SceneDefinition.Find(roots, "Scene1Manager/charaHolderTr").transform, false))
+				.Link("Scene1Manager/cameraWorkExecutor", "cameraTr", "Main Camera")
+				.Setup(roots => SceneDefinition.Find(roots, "Scene1Manager/cameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>());
+			SceneManager.Register("VoiceChecker", typeof(Sample.VoiceCheckerManager))
+				.Set("VoiceCheckerManager", "battleCharaMaster", "Master/BattleCharaMaster")
+				.Set("VoiceCheckerManager", "bgm", "Bgm/Battle1");
+		}
+
+		/// <summary> 環境設定：空の4つのトグルは1つのグループ </summary>
+		static void SkyToggleGroup(EnvironmentSettingsPopupController popup)
+		{
+			var group = popup.gameObject.AddComponent<ToggleGroup>();
+			foreach (var name in new[] { "legacySkyboxToggle", "noonSkyboxToggle", "eveningSkyboxToggle", "nightSkyboxToggle" }) popup.transform.Find(name).GetComponent<Toggle>().group = group;
+		}
+
+		/// <summary> フィールドの部品を同じ持ち主の別の部品の下に置く（残り時間の文字はその枠の中） </summary>
+		static void Nest(Component owner, string child, string parent)
+		{
+			owner.transform.Find(child).SetParent(owner.transform.Find(parent), false);
 		}
 
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵、20 m 先の上空をボーナスが横切る </summary>
@@ -72,6 +117,12 @@ namespace Host
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
 			SceneDefinition.Find(roots, "InBattleBonusManager/presentBoxHolderTr").transform.localPosition = new Vector3(0f, 3f, 20f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
+		}
+
+		/// <summary> メニューのシーンは最初のルートの子にキャンバスを持つ（MenuManagerBase がカメラを差し替える） </summary>
+		static void MenuCanvas(GameObject[] roots)
+		{
+			new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

@@ -28,12 +28,12 @@ namespace Game.Tests
 
 		static int Held(int id) { return GameManager.Instance.GetItemOwnDataById(id).Quantity; }
 
-		/// <summary> ヘッダーのアイテムボタンから n 番目の戦闘アイテムの確認画面を開く </summary>
+		/// <summary> ヘッダーのアイテムボタンから n 番目（0 から）の戦闘アイテムの確認画面を開く </summary>
 		static void OpenItem(int n)
 		{
 			Click("useItemButton");
 			Run(0.6f);
-			Click("itemButtonPrefab(Clone)/button#" + n);
+			Click("itemButtonPrefab(Clone)[" + n + "]/button");
 			Run(0.6f);
 		}
 
@@ -44,7 +44,7 @@ namespace Game.Tests
 			GameManager.Instance.AddItemOwnData(Define.SKILL_RECOVER_ITEM_ID, 1);
 			Model.ResetCoolTime(1, BattleAttackType.Skill);
 			Model.ResetCoolTime(2, BattleAttackType.SpecialSkill);
-			OpenItem(1);
+			OpenItem(0);
 			Assert.Contains("itemNameText  \"スキルポーション\"", Show());
 			Assert.Contains("itemQuantityText  \"x1\"", Show());
 			Click("useButton");
@@ -56,7 +56,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("battleItemSelectPopupPrefab", Show());
 
 			// 持っていなければ赤の x0 で、使えない
-			OpenItem(1);
+			OpenItem(0);
 			Assert.Contains("itemQuantityText  \"x0\"", Show());
 			Assert.Equal(Color.red, GameHost.Find("itemQuantityText").GetComponent<UnityEngine.UI.Text>().color);
 			Assert.Contains("useButton  [button (disabled)]", Show());
@@ -69,7 +69,7 @@ namespace Game.Tests
 			StartBattle();
 			GameManager.Instance.AddItemOwnData(Define.LOW_SKILL_RECOVER_ITEM_ID, 2);
 			Model.ResetCoolTime(1, BattleAttackType.SpecialSkill);
-			OpenItem(2);
+			OpenItem(1);
 			float before = Model.GetCurrentCoolTime(1, BattleAttackType.SpecialSkill).Value;
 			Click("useButton");
 			Run(0.1f);
@@ -77,15 +77,25 @@ namespace Game.Tests
 			Assert.InRange(Model.GetCurrentCoolTime(1, BattleAttackType.SpecialSkill).Value, before - Define.LOW_SKILL_RECOVER_REDUCE_COOLTIME - 0.2f, before - Define.LOW_SKILL_RECOVER_REDUCE_COOLTIME);
 		}
 
-		/// <summary> 前のボーナスが通り過ぎた後、デバッグ項目でボーナスを出し、画面のその位置をタッチする </summary>
-		static void SpawnAndTap(string option, string name)
+		/// <summary> 前のボーナスが通り過ぎた後、デバッグ項目でボーナスを出し、カメラに映るまで待つ </summary>
+		static void Spawn(string option, string name)
 		{
 			foreach (Transform t in GameObject.Find("presentBoxHolderTr").transform) UnityEngine.Object.DestroyImmediate(t.gameObject);
 			DebugOptions.Run(option);
-			Run(0.2f);
-			Assert.Contains(name + "(Clone)  [tap]", Show());
+			RunUntil(() => Show().Contains(name + "(Clone)  [tap]"), 200);
+		}
+
+		/// <summary> 画面のその位置をタッチする </summary>
+		static void Tap(string name)
+		{
 			GameHost.Tap(name + "(Clone)");
-			Run(0.2f);
+			GameHost.Step(2);
+		}
+
+		static void SpawnAndTap(string option, string name)
+		{
+			Spawn(option, name);
+			Tap(name);
 		}
 
 		[Fact]
@@ -114,15 +124,17 @@ namespace Game.Tests
 		{
 			StartBattle();
 			SpawnAndTap("CreateBonusCrystal", "Crystal");
+			int crystal = Player.CrystalCount;
 			Click("closeButton");
 			Run(1.5f);
-			Assert.Equal(0, Player.CrystalCount);
+			Assert.Equal(crystal, Player.CrystalCount);
 			Assert.DoesNotContain("Crystal(Clone)  [tap]", Show());
 
 			SpawnAndTap("CreateBonusCrystal", "Crystal");
+			crystal = Player.CrystalCount;
 			Click("okButton");
 			Run(0.2f);
-			Assert.Equal(Define.PRESENTBOX_CRYSTAL_AMOUNT, Player.CrystalCount);
+			Assert.Equal(crystal + Define.PRESENTBOX_CRYSTAL_AMOUNT, Player.CrystalCount);
 			Assert.Contains("GetExtraBonusUI(Clone)/crystalText  \"5\"", Show());
 			Run(1.5f);
 			Assert.DoesNotContain("GetExtraBonusUI", Show());
@@ -135,10 +147,11 @@ namespace Game.Tests
 			Run(1.5f);
 
 			// コインは確認なしで、2秒後にインタースティシャル広告
+			Spawn("CreateBonusCoin", "Coin");
 			int gold = Player.Gold;
 			var ad = typeof(AdManager).GetField("interstitialAd", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 			var first = ad.GetValue(AdManager.Instance);
-			SpawnAndTap("CreateBonusCoin", "Coin");
+			Tap("Coin");
 			Assert.Equal(gold + Define.PRESENTBOX_COIN_AMOUNT, Player.Gold);
 			Assert.DoesNotContain("okButton", Show());
 			Run(1.5f);
@@ -204,8 +217,8 @@ namespace Game.Tests
 			GameHost.Execute("resume");
 			Run(0.2f);
 			string shown = Show();
-			Assert.Contains("loginBonusElementButtonPrefab(Clone)/dateText  \"2日目\"", shown);
-			Assert.Contains("loginBonusElementButtonPrefab(Clone)/dateText  \"7日目\"", shown);
+			Assert.Contains("[0]/dateText  \"2日目\"", shown);
+			Assert.Contains("[5]/dateText  \"7日目\"", shown);
 			Assert.DoesNotContain("1日目", shown);
 			Assert.Equal(10, Player.CrystalCount);
 			Assert.Contains("crystalText  \"10\"", shown);
