@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using CameraWork;
 using UnityEngine.PostProcessing;
 using UnityStandardAssets.ImageEffects;
@@ -45,7 +46,10 @@ namespace Host
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
 			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
 			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
-			SceneManager.Register("Gacha", typeof(GachaManager));
+			SceneManager.Register("Gacha", typeof(GachaManager))
+				.Setup(roots => SceneDefinition.Find(roots, "GachaManager/gachaEffectPrefab/charaImageTr").AddComponent<RawImage>())
+				.Setup(roots => SceneDefinition.Find(roots, "GachaManager/gachaEffectPrefab/charaImageAdditiveTr").AddComponent<RawImage>())
+				.Setup(GachaLayout);
 			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
 			SceneManager.Register("Exchange", typeof(ExchangeManager));
 			SceneManager.Register("Shop", typeof(ShopManager));
@@ -66,6 +70,14 @@ namespace Host
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
+		}
+
+		/// <summary> 召喚結果の表示：「NEW」の文字、グループの中の最大レベルの文字とボーナスアイテム </summary>
+		static void GachaLayout(GameObject[] roots)
+		{
+			SceneDefinition.Find(roots, "GachaManager/newTextTr").AddComponent<Text>().text = "NEW";
+			SceneDefinition.Find(roots, "GachaManager/limitBreakText").transform.SetParent(SceneDefinition.Find(roots, "GachaManager/limitBreakGroupTr").transform, false);
+			SceneDefinition.Find(roots, "GachaManager/maxLimitBreakBonusItemImage").transform.SetParent(SceneDefinition.Find(roots, "GachaManager/maxLimitBreakGroupTr").transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

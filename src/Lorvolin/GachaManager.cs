@@ -338,6 +338,8 @@ namespace Lorvolin
 				});
 			});
 
+			this.gettableCharaListButton.OnClickAsObservableWithTime(0.5f).Subscribe(_ => PopupManager.Instance.GachaGettableCharaListPopupController.SetUp());
+
 			this.closeButton.OnClickAsObservable().Subscribe(_ =>
 			{
 				SceneManager.UnloadSceneAsync(Define.SCENE_NAME_GACHA).AsObservable().Subscribe(__ =>

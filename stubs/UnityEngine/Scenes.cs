@@ -240,12 +240,13 @@ namespace UnityEngine.SceneManagement
 		/// <summary> 構築後の追加設定（タグなど） </summary>
 		public SceneDefinition Setup(Action<GameObject[]> action) { SetupAction += action; return this; }
 
-		/// <summary> シーン内のパス（先頭はルートの名前）のオブジェクト </summary>
+		/// <summary> シーン内のパス（先頭はルートの名前）のオブジェクト。子に無い名前はその名前のフィールドのプレハブ </summary>
 		public static GameObject Find(GameObject[] roots, string path)
 		{
 			var parts = path.Split('/');
 			var t = roots.First(r => r.name == parts[0]).transform;
-			foreach (var p in parts.Skip(1)) t = t.Find(p);
+			foreach (var p in parts.Skip(1)) t = t.Find(p) ?? t.GetComponents<Component>()
+				.Select(c => Serializer.SerializedFields(c.GetType()).FirstOrDefault(f => f.Name == p)?.GetValue(c) as Component).First(c => c != null).transform;
 			return t.gameObject;
 		}
 

@@ -351,6 +351,7 @@ namespace UnityEngine.UI
 		public static void ForceUpdateCanvases() { }
 	}
 
+	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : UIBehaviour
 	{
 		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
