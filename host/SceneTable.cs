@@ -91,10 +91,12 @@ namespace Host
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
 		}
 
-		/// <summary> 召喚結果の表示：「NEW」の文字、グループの中の最大レベルの文字とボーナスアイテム </summary>
+		/// <summary> 召喚結果の表示：隠れている「NEW」の文字、グループの中の最大レベルの文字とボーナスアイテム </summary>
 		static void GachaLayout(GameObject[] roots)
 		{
-			SceneDefinition.Find(roots, "GachaManager/newTextTr").AddComponent<Text>().text = "NEW";
+			var newText = SceneDefinition.Find(roots, "GachaManager/newTextTr");
+			newText.AddComponent<Text>().text = "NEW";
+			newText.SetActive(false);
 			SceneDefinition.Find(roots, "GachaManager/limitBreakText").transform.SetParent(SceneDefinition.Find(roots, "GachaManager/limitBreakGroupTr").transform, false);
 			SceneDefinition.Find(roots, "GachaManager/maxLimitBreakBonusItemImage").transform.SetParent(SceneDefinition.Find(roots, "GachaManager/maxLimitBreakGroupTr").transform, false);
 		}
