@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using CameraWork;
 using UnityEngine.PostProcessing;
+using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using CommonLibrary;
 using Lorvolin;
@@ -12,8 +12,15 @@ namespace Host
 	/// <summary> シーン名と、そのシーンが持つルートのコンポーネント（シーンファイルの代わり） </summary>
 	public static class SceneTable
 	{
+		static bool registered;
+
 		public static void Register()
 		{
+			if (registered) return;
+			registered = true;
+			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
+			SortingLayer.Add("Tutorial");
+			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -41,12 +48,14 @@ namespace Host
 				.Set("BattleUIManager/specialSkillButtonController2", "attackType", BattleAttackType.SpecialSkill)
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
-				.Length("SupportCharaSelectPopupController.charaImages", 3);
+				.Length("SupportCharaSelectPopupController.charaImages", 3)
+				.Setup(MenuCanvas);
 			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
 			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
-			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel));
-			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager));
+			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager)).Setup(MenuCanvas);
 			SceneManager.Register("Gacha", typeof(GachaManager))
+				.Setup(MenuCanvas)
 				.Setup(roots => SceneDefinition.Find(roots, "GachaManager/gachaEffectPrefab/charaImageTr").AddComponent<RawImage>())
 				.Setup(roots => SceneDefinition.Find(roots, "GachaManager/gachaEffectPrefab/charaImageAdditiveTr").AddComponent<RawImage>())
 				.Setup(GachaLayout);
@@ -80,6 +89,13 @@ namespace Host
 				.Set("VoiceCheckerManager", "bgm", "Bgm/Battle1");
 		}
 
+		/// <summary> 環境設定：空の4つのトグルは1つのグループ </summary>
+		static void SkyToggleGroup(EnvironmentSettingsPopupController popup)
+		{
+			var group = popup.gameObject.AddComponent<ToggleGroup>();
+			foreach (var name in new[] { "legacySkyboxToggle", "noonSkyboxToggle", "eveningSkyboxToggle", "nightSkyboxToggle" }) popup.transform.Find(name).GetComponent<Toggle>().group = group;
+		}
+
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>
 		static void BattleLayout(GameObject[] roots)
 		{
@@ -99,6 +115,12 @@ namespace Host
 			newText.SetActive(false);
 			SceneDefinition.Find(roots, "GachaManager/limitBreakText").transform.SetParent(SceneDefinition.Find(roots, "GachaManager/limitBreakGroupTr").transform, false);
 			SceneDefinition.Find(roots, "GachaManager/maxLimitBreakBonusItemImage").transform.SetParent(SceneDefinition.Find(roots, "GachaManager/maxLimitBreakGroupTr").transform, false);
+		}
+
+		/// <summary> メニューのシーンは最初のルートの子にキャンバスを持つ（MenuManagerBase がカメラを差し替える） </summary>
+		static void MenuCanvas(GameObject[] roots)
+		{
+			new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform.SetParent(roots[0].transform, false);
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

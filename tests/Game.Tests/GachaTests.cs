@@ -13,17 +13,12 @@ namespace Game.Tests
 	{
 		static GameManager Game { get { return GameManager.Instance; } }
 
-		/// <summary> チュートリアル済みのセーブに結晶とチケットを持たせ、バトルから召喚画面へ </summary>
+		/// <summary> チュートリアル済みのセーブで戦闘から、結晶とチケットを持って召喚画面へ </summary>
 		void OpenGacha(int crystals, int tickets = 0)
 		{
-			GameHost.Start();
-			RunUntil(() => ActiveScene() == "Title");
-			Game.PlayerInfo.IsTutorialEnd = true;
+			StartBattle();
 			Game.PlayerInfo.IncreaseCrystal(crystals);
 			Game.AddItemOwnData(Define.SELECTABLE_GACHATICKET_ITEM_ID, tickets);
-			Run(0.5f);
-			Click("proceedButton");
-			RunUntil(() => Show().Contains("charaUIController1/nameText"));
 			Click("BattleUIManager/gachaButton");
 			RunUntil(() => Show().Contains("GachaManager/gachaButton"));
 			Run(0.5f);
