@@ -21,6 +21,10 @@ namespace Host
 			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
 			SortingLayer.Add("Tutorial");
 			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
+			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
+			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
+			SceneManager.Prefab<GachaCharaImageController>(fx => { foreach (var name in new[] { "charaImageTr", "charaImageAdditiveTr" }) fx.transform.Find(name).gameObject.AddComponent<RawImage>(); });
+			SceneManager.Prefab<GachaManager>(GachaLayout);
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -49,20 +53,18 @@ namespace Host
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3)
+				.Set("BattleUIManager", "suppressionSuccessEffectPrefab", "Effect/SuppressionSuccess")
+				.Set("BattleUIManager", "suppressionFailureEffectPrefab", "Effect/SuppressionFailure")
 				.Setup(MenuCanvas);
-			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel));
-			SceneManager.Register("CharaInfo", typeof(CharaInfoManager));
+			SceneManager.Register("CharaList", typeof(CharaListManager), typeof(CharaMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("CharaInfo", typeof(CharaInfoManager)).Setup(MenuCanvas);
 			SceneManager.Register("ExpeditionList", typeof(ExpeditionListManager), typeof(ExpeditionMenuModel)).Setup(MenuCanvas);
 			SceneManager.Register("ExpeditionInfo", typeof(ExpeditionInfoManager)).Setup(MenuCanvas);
-			SceneManager.Register("Gacha", typeof(GachaManager))
-				.Setup(MenuCanvas)
-				.Setup(roots => SceneDefinition.Find(roots, "GachaManager/gachaEffectPrefab/charaImageTr").AddComponent<RawImage>())
-				.Setup(roots => SceneDefinition.Find(roots, "GachaManager/gachaEffectPrefab/charaImageAdditiveTr").AddComponent<RawImage>())
-				.Setup(GachaLayout);
-			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel));
-			SceneManager.Register("Exchange", typeof(ExchangeManager));
-			SceneManager.Register("Shop", typeof(ShopManager));
-			SceneManager.Register("SuppressionList", typeof(SuppressionListManager));
+			SceneManager.Register("Gacha", typeof(GachaManager)).Setup(MenuCanvas);
+			SceneManager.Register("ItemList", typeof(ItemListManager), typeof(ItemMenuModel)).Setup(MenuCanvas);
+			SceneManager.Register("Exchange", typeof(ExchangeManager)).Setup(MenuCanvas);
+			SceneManager.Register("Shop", typeof(ShopManager)).Setup(MenuCanvas);
+			SceneManager.Register("SuppressionList", typeof(SuppressionListManager)).Setup(MenuCanvas);
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
 			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager), typeof(BattleSkyboxManager), typeof(ImageCaptureManager))
 				.Setup(MainCamera)
@@ -96,6 +98,22 @@ namespace Host
 			foreach (var name in new[] { "legacySkyboxToggle", "noonSkyboxToggle", "eveningSkyboxToggle", "nightSkyboxToggle" }) popup.transform.Find(name).GetComponent<Toggle>().group = group;
 		}
 
+		/// <summary> フィールドの部品を同じ持ち主の別の部品の下に置く（残り時間の文字はその枠の中） </summary>
+		static void Nest(Component owner, string child, string parent)
+		{
+			owner.transform.Find(child).SetParent(owner.transform.Find(parent), false);
+		}
+
+		/// <summary> 召喚結果の表示：隠れている「NEW」の文字、枠の中の最大レベルの文字とボーナスアイテム </summary>
+		static void GachaLayout(GachaManager gacha)
+		{
+			var newText = gacha.transform.Find("newTextTr").gameObject;
+			newText.AddComponent<Text>().text = "NEW";
+			newText.SetActive(false);
+			Nest(gacha, "limitBreakText", "limitBreakGroupTr");
+			Nest(gacha, "maxLimitBreakBonusItemImage", "maxLimitBreakGroupTr");
+		}
+
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>
 		static void BattleLayout(GameObject[] roots)
 		{
@@ -105,16 +123,6 @@ namespace Host
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
-		}
-
-		/// <summary> 召喚結果の表示：隠れている「NEW」の文字、グループの中の最大レベルの文字とボーナスアイテム </summary>
-		static void GachaLayout(GameObject[] roots)
-		{
-			var newText = SceneDefinition.Find(roots, "GachaManager/newTextTr");
-			newText.AddComponent<Text>().text = "NEW";
-			newText.SetActive(false);
-			SceneDefinition.Find(roots, "GachaManager/limitBreakText").transform.SetParent(SceneDefinition.Find(roots, "GachaManager/limitBreakGroupTr").transform, false);
-			SceneDefinition.Find(roots, "GachaManager/maxLimitBreakBonusItemImage").transform.SetParent(SceneDefinition.Find(roots, "GachaManager/maxLimitBreakGroupTr").transform, false);
 		}
 
 		/// <summary> メニューのシーンは最初のルートの子にキャンバスを持つ（MenuManagerBase がカメラを差し替える） </summary>
