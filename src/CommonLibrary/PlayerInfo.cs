@@ -414,11 +414,6 @@ namespace CommonLibrary
         public void UseCrystal(int quantity)
         {
             CrystalCount -= quantity;
-
-            if (CrystalCount < 0)
-            {
-                CrystalCount = 0;
-            }
         }
 
         /// <summary>
