@@ -33,9 +33,19 @@ namespace Host
 		/// <summary> ゲーム時間で秒数ぶん進める </summary>
 		public static void Run(float seconds) { Step(Mathf.CeilToInt(seconds * FramesPerSecond)); }
 
-		static IEnumerable<GameObject> Active() { return Engine.SceneObjects().Where(g => g.activeInHierarchy); }
+		static IEnumerable<GameObject> Active() { return Engine.SceneObjects().Where(g => g.activeInHierarchy && !Hidden(g.transform)); }
 
-		/// <summary> 同じ名前の兄弟は2つめから "#1", "#2" ... を付けて区別する </summary>
+		/// <summary> "Hide" の状態を再生したアニメーターの下は画面外に出ている </summary>
+		static bool Hidden(Transform t)
+		{
+			for (; t != null; t = t.parent)
+			{
+				var animator = t.GetComponent<Animator>();
+				if (animator != null && animator.CurrentState == "Hide") return true;
+			}
+			return false;
+		}
+
 		public static string PathOf(GameObject go)
 		{
 			var parts = new List<string>();

@@ -21,7 +21,7 @@ namespace Host
 			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
 			SortingLayer.Add("Tutorial");
 			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
-			SceneManager.Prefab<HeaderManager>(h => { Nest(h, "expText", "expGroupTr"); Nest(h, "goldText", "goldGroupTr"); Nest(h, "crystalText", "crystalGroupTr"); });
+			SceneManager.Prefab<HeaderManager>(h => { h.GetComponent<Animator>().Play("Hide"); Nest(h, "expText", "expGroupTr"); Nest(h, "goldText", "goldGroupTr"); Nest(h, "crystalText", "crystalGroupTr"); });
 			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
 			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
 			SceneManager.Prefab<GachaCharaImageController>(fx => { foreach (var name in new[] { "charaImageTr", "charaImageAdditiveTr" }) fx.transform.Find(name).gameObject.AddComponent<RawImage>(); });

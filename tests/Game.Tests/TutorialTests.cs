@@ -148,6 +148,7 @@ namespace Game.Tests
 		public void TheAwaitedButtonAdvancesTheScriptOnce()
 		{
 			StartTutorial("waitForClick|helpButton|Next", "message|一度だけ", "event|ShotDone");
+			HeaderManager.Instance.ShowOrHideMenuUI(true);
 			Run(0.5f);
 			Tap();
 			Assert.DoesNotContain("\"一度だけ\"", Show());
