@@ -130,14 +130,14 @@ namespace Lorvolin
             this.mainCamera.fieldOfView = 60;
         }
 
-        public void Set3DCameraEnabled(bool isEnabled)
+        public void Set3DCameraEnabled(bool enabled)
         {
-            is3DCameraEnabled = isEnabled;
+            is3DCameraEnabled = enabled;
 
             // When enabled, only the Default layer is drawn. When disabled nothing is drawn and a
             // solid color replaces the skybox.
-            mainCamera.cullingMask = isEnabled ? (1 << LayerMask.NameToLayer("Default")) : 0;
-            mainCamera.clearFlags = isEnabled ? CameraClearFlags.Skybox : CameraClearFlags.SolidColor;
+            mainCamera.cullingMask = enabled ? (1 << LayerMask.NameToLayer("Default")) : 0;
+            mainCamera.clearFlags = enabled ? CameraClearFlags.Skybox : CameraClearFlags.SolidColor;
         }
     }
 }

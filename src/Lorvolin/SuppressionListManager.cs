@@ -42,7 +42,7 @@ namespace Lorvolin
                 SceneManager.UnloadSceneAsync(Define.SCENE_NAME_SUPPRESSIONLIST).AsObservable().Subscribe((__) =>
                 {
                     // ３Ｄカメラをオンにして、ＵＩカメラをオフにする。
-                    BattleCameraController.Instance.Set3DCameraEnabled(isEnabled: true);
+                    BattleCameraController.Instance.Set3DCameraEnabled(enabled: true);
 
                     // この画面で動画などを使用したため、メモリクリア処理を入れておく
                     GameManager.Instance.IsMemoryClearRequired = true;
