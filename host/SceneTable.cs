@@ -21,8 +21,11 @@ namespace Host
 			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
 			SortingLayer.Add("Tutorial");
 			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
+			SceneManager.Prefab<HeaderManager>(h => { h.GetComponent<Animator>().Play("Hide"); Nest(h, "expText", "expGroupTr"); Nest(h, "goldText", "goldGroupTr"); Nest(h, "crystalText", "crystalGroupTr"); Nest(h, "expUpRestTimeText", "expUpGroupTr"); });
 			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
 			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
+			SceneManager.Prefab<GachaCharaImageController>(fx => { foreach (var name in new[] { "charaImageTr", "charaImageAdditiveTr" }) fx.transform.Find(name).gameObject.AddComponent<RawImage>(); });
+			SceneManager.Prefab<GachaManager>(GachaLayout);
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -105,6 +108,16 @@ namespace Host
 		static void Nest(Component owner, string child, string parent)
 		{
 			owner.transform.Find(child).SetParent(owner.transform.Find(parent), false);
+		}
+
+		/// <summary> 召喚結果の表示：隠れている「NEW」の文字、枠の中の最大レベルの文字とボーナスアイテム </summary>
+		static void GachaLayout(GachaManager gacha)
+		{
+			var newText = gacha.transform.Find("newTextTr").gameObject;
+			newText.AddComponent<Text>().text = "NEW";
+			newText.SetActive(false);
+			Nest(gacha, "limitBreakText", "limitBreakGroupTr");
+			Nest(gacha, "maxLimitBreakBonusItemImage", "maxLimitBreakGroupTr");
 		}
 
 		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵、20 m 先の上空をボーナスが横切る </summary>

@@ -116,6 +116,11 @@ namespace Game.Tests
 			int exp = Player.Exp, enemyExp = Model.CurrentEnemyData.Exp;
 			RunUntil(() => Player.Exp > exp, 30);
 			Assert.Equal(exp + enemyExp * Define.PRESENTBOX_BONUS_EFFECT_RATE, Player.Exp);
+
+			// 時間が過ぎると残り時間は消える
+			Player.SetExpUpTime(-1);
+			Run(0.1f);
+			Assert.DoesNotContain("expUpRestTimeText", Show());
 			Assert.Empty(Debug.Errors);
 		}
 
