@@ -33,9 +33,19 @@ namespace Host
 		/// <summary> ゲーム時間で秒数ぶん進める </summary>
 		public static void Run(float seconds) { Step(Mathf.CeilToInt(seconds * FramesPerSecond)); }
 
-		static IEnumerable<GameObject> Active() { return Engine.SceneObjects().Where(g => g.activeInHierarchy); }
+		static IEnumerable<GameObject> Active() { return Engine.SceneObjects().Where(g => g.activeInHierarchy && !Hidden(g.transform)); }
 
-		/// <summary> 同じ名前の兄弟は2つめから "#1", "#2" ... を付けて区別する </summary>
+		/// <summary> "Hide" の状態を再生したアニメーターの下は画面外に出ている </summary>
+		static bool Hidden(Transform t)
+		{
+			for (; t != null; t = t.parent)
+			{
+				var animator = t.GetComponent<Animator>();
+				if (animator != null && animator.CurrentState == "Hide") return true;
+			}
+			return false;
+		}
+
 		public static string PathOf(GameObject go)
 		{
 			var parts = new List<string>();
@@ -124,9 +134,20 @@ namespace Host
 		public static string Show()
 		{
 			var sb = new StringBuilder();
+			var cam = Camera.main;
 			foreach (var go in Active())
 			{
-				if (!(go.transform is RectTransform)) continue;
+				if (!(go.transform is RectTransform))
+				{
+					// メインカメラに映る、タグ付きで当たり判定のある3Dオブジェクト（tap で触れる）
+					var col = go.GetComponent<Collider>();
+					if (cam != null && col != null && col.enabled && !go.CompareTag("Untagged") && (cam.cullingMask & (1 << go.layer)) != 0)
+					{
+						var p = cam.WorldToViewportPoint(go.transform.position);
+						if (p.z > 0 && p.x >= 0 && p.x <= 1 && p.y >= 0 && p.y <= 1) sb.AppendLine(PathOf(go) + "  [tap]");
+					}
+					continue;
+				}
 				string line = null;
 				var text = go.GetComponent<Text>();
 				if (text != null && text.enabled && text.text.Length > 0) line = "\"" + text.text.Replace("\n", "\\n") + "\"";

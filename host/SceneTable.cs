@@ -21,6 +21,7 @@ namespace Host
 			// プロジェクト設定のソーティングレイヤー（チュートリアルが対象を持ち上げる先）
 			SortingLayer.Add("Tutorial");
 			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
+			SceneManager.Prefab<HeaderManager>(h => { h.GetComponent<Animator>().Play("Hide"); Nest(h, "expText", "expGroupTr"); Nest(h, "goldText", "goldGroupTr"); Nest(h, "crystalText", "crystalGroupTr"); Nest(h, "expUpRestTimeText", "expUpGroupTr"); });
 			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
 			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
 			SceneManager.Prefab<BattleCharaListButtonController>(b => Group(b, "lvGroup", "lvText", "lvUpCostText", "lvUpButton"));
@@ -31,6 +32,8 @@ namespace Host
 				Group(m, "battleCharaUI", "switchInfoButton", "releaseSealButton", "belongingsPowerUpButton", "protectionJewelButton", "battleCharaReviveButton");
 				Group(m, "supportCharaUI", "awakeningButton", "evolutionButton");
 			});
+			SceneManager.Prefab<GachaCharaImageController>(fx => { foreach (var name in new[] { "charaImageTr", "charaImageAdditiveTr" }) fx.transform.Find(name).gameObject.AddComponent<RawImage>(); });
+			SceneManager.Prefab<GachaManager>(GachaLayout);
 			SceneManager.Register("Boot", typeof(BootManageer));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
@@ -50,12 +53,17 @@ namespace Host
 				.Link("BattleCameraController", "player1Tr", "BattleCharaManager/charaHolder1Tr")
 				.Link("BattleCameraController", "player2Tr", "BattleCharaManager/charaHolder2Tr")
 				.Link("BattleCameraController", "enemiesTr", "EnemyManager/enemyHolderTr")
+				.Set("InBattleBonusManager", "presentBoxPrefabTr", "Bonus/PresentBox")
+				.Set("InBattleBonusManager", "crystalPrefabTr", "Bonus/Crystal")
+				.Set("InBattleBonusManager", "coinPrefabTr", "Bonus/Coin")
+				.Set("InBattleBonusManager", "potionPrefabTr", "Bonus/SkillPotion")
 				.Setup(BattleLayout);
 			SceneManager.Register("BattleUI", typeof(BattleUIManager))
 				.Set("BattleUIManager/skillButtonController1", "attackType", BattleAttackType.Skill)
 				.Set("BattleUIManager/skillButtonController2", "attackType", BattleAttackType.Skill)
 				.Set("BattleUIManager/specialSkillButtonController1", "attackType", BattleAttackType.SpecialSkill)
 				.Set("BattleUIManager/specialSkillButtonController2", "attackType", BattleAttackType.SpecialSkill)
+				.Set("BattleUIManager", "getExtraBonusUIPrefab", "Bonus/GetExtraBonusUI")
 				.Length("DamageImageController.numberImageArray", 7)
 				.Length("DamageImageController.numberSpriteArray", 10)
 				.Length("SupportCharaSelectPopupController.charaImages", 3)
@@ -124,7 +132,17 @@ namespace Host
 				"sealReleasedCountText", "belongingsLvText", "attendedSupportCharaHolderTr");
 		}
 
-		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵 </summary>
+		/// <summary> 召喚結果の表示：隠れている「NEW」の文字、枠の中の最大レベルの文字とボーナスアイテム </summary>
+		static void GachaLayout(GachaManager gacha)
+		{
+			var newText = gacha.transform.Find("newTextTr").gameObject;
+			newText.AddComponent<Text>().text = "NEW";
+			newText.SetActive(false);
+			Nest(gacha, "limitBreakText", "limitBreakGroupTr");
+			Nest(gacha, "maxLimitBreakBonusItemImage", "maxLimitBreakGroupTr");
+		}
+
+		/// <summary> 戦闘シーンの配置：カメラは BattleCameraController の下、キャラの 6 m 先に敵、20 m 先の上空をボーナスが横切る </summary>
 		static void BattleLayout(GameObject[] roots)
 		{
 			var rig = SceneDefinition.Find(roots, "BattleCameraController").transform;
@@ -132,6 +150,7 @@ namespace Host
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder1Tr").transform.localPosition = new Vector3(-0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "BattleCharaManager/charaHolder2Tr").transform.localPosition = new Vector3(0.7f, 0f, 0f);
 			SceneDefinition.Find(roots, "EnemyManager/enemyHolderTr").transform.localPosition = new Vector3(0f, 0f, 6f);
+			SceneDefinition.Find(roots, "InBattleBonusManager/presentBoxHolderTr").transform.localPosition = new Vector3(0f, 3f, 20f);
 			SceneDefinition.Find(roots, "CameraWorkExecutor/cameraFilterTr").AddComponent<MeshRenderer>();
 		}
 

@@ -46,7 +46,7 @@ namespace Game.Tests
 
 			Debug("CreateBonusCrystal");
 			Run(0.5f);
-			GameHost.Find("presentBoxHolderTr/crystalPrefabTr(Clone)");
+			Assert.NotNull(GameObject.Find("presentBoxHolderTr").transform.Find("Crystal(Clone)"));
 			Assert.Equal("TimeScale = 2\n", Debug("TimeScale 2"));
 			Assert.Equal(2f, Time.timeScale);
 			Assert.Equal("TimeScale = 10\n", Debug("TimeScale 20"));
