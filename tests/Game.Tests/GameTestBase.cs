@@ -29,6 +29,7 @@ namespace Game.Tests
 		protected void Restart()
 		{
 			Engine.Reset();
+			UnityEngine.Random.InitState(1);
 			Debug.Errors.Clear();
 			foreach (var type in typeof(CommonLibrary.GameManager).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
 			{
