@@ -41,9 +41,7 @@ namespace Host
 				typeof(InBattleBonusManager), typeof(CameraWorkExecutor), typeof(BattleCameraController), typeof(BattleSkyboxManager),
 				typeof(BattleFieldManager), typeof(ImageCaptureManager))
 				.Length("BattleManager.directionalLights", 1)
-				.Setup(MainCamera)
-				.Setup(roots => roots[0].AddComponent<PostProcessingBehaviour>())
-				.Setup(roots => roots[0].AddComponent<SunShafts>())
+				.Setup(SkyCamera)
 				.Set("BattleSkyboxManager", "skyboxSettings", "BattleSkyboxSettings")
 				.Link("CameraWorkExecutor", "cameraTr", "Main Camera")
 				.Link("CameraWorkExecutor", "cameraPosTr", "BattleCameraController/cameraPositionTr")
@@ -81,9 +79,7 @@ namespace Host
 			SceneManager.Register("SuppressionList", typeof(SuppressionListManager)).Setup(MenuCanvas);
 			SceneManager.Register("SuppressionReady", typeof(SuppressionReadyManager));
 			SceneManager.Register("BattleSampleScene", typeof(Camera), typeof(Sample.BattleSampleManager), typeof(BattleSkyboxManager), typeof(ImageCaptureManager))
-				.Setup(MainCamera)
-				.Setup(roots => roots[0].AddComponent<PostProcessingBehaviour>())
-				.Setup(roots => roots[0].AddComponent<SunShafts>())
+				.Setup(SkyCamera)
 				.Set("BattleSkyboxManager", "skyboxSettings", "BattleSkyboxSettings")
 				.Set("BattleSampleManager", "bossBattleBgm", "Bgm/Battle4")
 				.Set("BattleSampleManager", "semiTransparentMaterial", "SemiTransparent")
@@ -158,6 +154,14 @@ namespace Host
 		static void MenuCanvas(GameObject[] roots)
 		{
 			new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform.SetParent(roots[0].transform, false);
+		}
+
+		/// <summary> 天球を映すメインカメラ：ポストプロセスと太陽光の効果を持つ（BattleSkyboxManager が使う） </summary>
+		static void SkyCamera(GameObject[] roots)
+		{
+			MainCamera(roots);
+			roots[0].AddComponent<PostProcessingBehaviour>();
+			roots[0].AddComponent<SunShafts>();
 		}
 
 		/// <summary> ルートのカメラをメインカメラにする </summary>

@@ -15,17 +15,6 @@ namespace Game.Tests
 
 		static BattleModel Model { get { return SingletonClass<BattleModel>.Instance; } }
 
-		/// <summary> チュートリアル済みのセーブから戦闘へ </summary>
-		void StartBattle()
-		{
-			GameHost.Start();
-			RunUntil(() => ActiveScene() == "Title");
-			Player.IsTutorialEnd = true;
-			Run(0.5f);
-			Click("proceedButton");
-			RunUntil(() => Show().Contains("charaUIController1/nameText"));
-		}
-
 		static int Held(int id) { return GameManager.Instance.GetItemOwnDataById(id).Quantity; }
 
 		/// <summary> ヘッダーのアイテムボタンから n 番目（0 から）の戦闘アイテムの確認画面を開く </summary>

@@ -20,12 +20,7 @@ namespace Game.Tests
 		/// <summary> チュートリアル済みのセーブから戦闘へ行き、（持ち物を整えて）キャラ一覧を開く </summary>
 		void OpenList(System.Action setup = null)
 		{
-			GameHost.Start();
-			RunUntil(() => ActiveScene() == "Title");
-			Game.PlayerInfo.IsTutorialEnd = true;
-			Run(0.5f);
-			Click("proceedButton");
-			RunUntil(() => Show().Contains("charaUIController1/nameText"));
+			StartBattle();
 			setup?.Invoke();
 			Click("charaButton");
 			RunUntil(() => Show().Contains(Haru + "lvGroup/lvText"));

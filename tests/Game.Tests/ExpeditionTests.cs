@@ -18,13 +18,7 @@ namespace Game.Tests
 		/// <summary> チュートリアル済みのセーブで戦闘へ。ハル・ナツが出撃中で、ほかのキャラも持つ </summary>
 		void StartBattle(params int[] charaIds)
 		{
-			GameHost.Start();
-			RunUntil(() => ActiveScene() == "Title");
-			Game.PlayerInfo.IsTutorialEnd = true;
-			foreach (int id in charaIds) Game.AddBattleCharaOwnData(id);
-			Run(0.5f);
-			Click("proceedButton");
-			RunUntil(() => Show().Contains("BattleUIManager/expeditionButton"));
+			StartBattle(() => { foreach (int id in charaIds) Game.AddBattleCharaOwnData(id); });
 			Run(1f);
 			Click("expeditionButton");
 			RunUntil(() => Show().Contains("\"古い神社\""));

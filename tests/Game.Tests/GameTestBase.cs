@@ -51,12 +51,13 @@ namespace Game.Tests
 
 		protected static string Show() { return GameHost.Show(); }
 
-		/// <summary> チュートリアル済みのセーブから戦闘へ </summary>
-		protected static void StartBattle()
+		/// <summary> チュートリアル済みのセーブから戦闘へ（onTitle はタイトルでセーブを整える） </summary>
+		protected static void StartBattle(Action onTitle = null)
 		{
 			GameHost.Start();
 			RunUntil(() => ActiveScene() == "Title");
 			CommonLibrary.GameManager.Instance.PlayerInfo.IsTutorialEnd = true;
+			onTitle?.Invoke();
 			Run(0.5f);
 			Click("proceedButton");
 			RunUntil(() => Show().Contains("charaUIController1/nameText"));

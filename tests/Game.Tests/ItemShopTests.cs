@@ -19,12 +19,7 @@ namespace Game.Tests
 		/// <summary> チュートリアル済みのセーブから戦闘へ進み、アイテム一覧を開く </summary>
 		void OpenItemList(Action onSave = null)
 		{
-			GameHost.Start();
-			RunUntil(() => ActiveScene() == "Title");
-			Game.PlayerInfo.IsTutorialEnd = true;
-			onSave?.Invoke();
-			Run(0.5f);
-			Click("proceedButton");
+			StartBattle(onSave);
 			RunUntil(() => Show().Contains("BattleUIManager/itemButton  [button]"));
 			Run(0.5f);
 			Click("itemButton");

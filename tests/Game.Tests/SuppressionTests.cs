@@ -24,16 +24,6 @@ namespace Game.Tests
 
 		static int Count(string text) { return Show().Split('\n').Count(l => l.Contains(text)); }
 
-		void StartBattle()
-		{
-			GameHost.Start();
-			RunUntil(() => ActiveScene() == "Title");
-			Player.IsTutorialEnd = true;
-			Run(0.5f);
-			Click("proceedButton");
-			RunUntil(() => Show().Contains("charaUIController1/nameText"));
-		}
-
 		/// <summary> 一覧の index 番目（0 から）の敵の情報を開き、はいでメンバー選択へ </summary>
 		void OpenMembers(int index)
 		{
