@@ -465,8 +465,6 @@ namespace UnityEngine
 			current = list.ToArray();
 		}
 
-		internal static void EndFrame() { }
-
 		public static Touch GetTouch(int index) { return current[index]; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }

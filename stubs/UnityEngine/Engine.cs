@@ -359,7 +359,6 @@ namespace UnityEngine
 			}
 			SceneManager.ProcessPending();
 			FrameLoop.RaiseEndOfFrame();
-			Input.EndFrame();
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -75,7 +75,7 @@ namespace UnityEngine
 			go.layer = src.layer;
 			if (!src.activeSelf) go.SetActive(false);
 			if (src.transform is RectTransform && !(go.transform is RectTransform)) go.AddComponent<RectTransform>();
-			CopyStubFields(src.transform, go.transform, map, typeof(Transform));
+			CopyFields(src.transform, go.transform, map);
 			map[src.transform] = go.transform;
 			foreach (var c in src.components)
 			{
@@ -93,19 +93,6 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void CopyStubFields(object from, object to, Dictionary<object, object> map, Type stop)
-		{
-			for (var t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
-			{
-				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.Name == "children" || f.Name.Contains("parentTransform")) continue;
-					var ft = f.FieldType;
-					if (ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft)) f.SetValue(to, Map(f.GetValue(from), map));
-				}
-			}
-		}
-
 		static void CopyFields(Component from, Component to, Dictionary<object, object> map)
 		{
 			for (var t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
@@ -115,6 +102,8 @@ namespace UnityEngine
 				{
 					if (stub)
 					{
+						// Transform の階層は複製した木で組み直す
+						if (f.Name == "children" || f.Name.Contains("parentTransform")) continue;
 						var ft = f.FieldType;
 						if (ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft)) f.SetValue(to, Map(f.GetValue(from), map));
 					}
@@ -454,7 +443,7 @@ namespace UnityEngine.SceneManagement
 				return go;
 			}).ToArray();
 			var rootComponents = roots.Select((g, i) => g.GetComponent(def.Roots[i])).ToList();
-			foreach (var c in rootComponents) FieldFiller.Fill(c, def, rootComponents, 0);
+			foreach (var c in rootComponents) FieldFiller.Fill(c, rootComponents, 0);
 			def.SetupAction?.Invoke(roots);
 			Add(data);
 			if (mode == LoadSceneMode.Single || active == null) active = data;
@@ -468,7 +457,7 @@ namespace UnityEngine.SceneManagement
 	{
 		internal static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>();
 
-		internal static void Fill(Component c, SceneDefinition def, List<Component> roots, int depth)
+		internal static void Fill(Component c, List<Component> roots, int depth)
 		{
 			Serializer.FillPlainDefaults(c);
 			if (depth > 8) return;
@@ -481,7 +470,7 @@ namespace UnityEngine.SceneManagement
 					if (v is Object o && o) continue;
 					var root = roots?.FirstOrDefault(r => ft.IsInstanceOfType(r) && r != c);
 					if (root != null && ft != typeof(Transform) && ft != typeof(RectTransform)) f.SetValue(c, root);
-					else f.SetValue(c, Make(f.Name, ft, c, def, roots, depth));
+					else f.SetValue(c, Make(f.Name, ft, c, roots, depth));
 				}
 				else if (Serializer.IsListType(ft))
 				{
@@ -491,7 +480,7 @@ namespace UnityEngine.SceneManagement
 					if (!Lengths.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n)) continue;
 					var list = (IList)Serializer.NewList(ft, n);
 					bool asset = !typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject);
-					for (int i = 0; i < n; i++) list[i] = asset ? Resources.Placeholder(et, f.Name + i) : Make(f.Name + i, et, c, def, roots, depth);
+					for (int i = 0; i < n; i++) list[i] = asset ? Resources.Placeholder(et, f.Name + i) : Make(f.Name + i, et, c, roots, depth);
 					f.SetValue(c, list);
 				}
 			}
@@ -500,7 +489,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static readonly List<(Type, Action<Component>)> PrefabSetups = new List<(Type, Action<Component>)>();
 
-		static Object Make(string name, Type type, Component owner, SceneDefinition def, List<Component> roots, int depth)
+		static Object Make(string name, Type type, Component owner, List<Component> roots, int depth)
 		{
 			bool prefab = name.EndsWith("Prefab");
 			var go = prefab ? GameObject.CreateAsset(name) : new GameObject(name);
@@ -512,7 +501,7 @@ namespace UnityEngine.SceneManagement
 			Dress(comp);
 			// Unity の既定のボタンは子に Text を持つ
 			if (comp is UnityEngine.UI.Button) new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(go.transform, false);
-			Fill(comp, def, roots, depth + 1);
+			Fill(comp, roots, depth + 1);
 			return comp;
 		}
 
@@ -542,6 +531,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		/// <summary> アセット（プレハブ）のフィールドを埋める。own はプレハブの根の部品 </summary>
-		public static void FillAsset(Component c, List<Component> own) { Fill(c, null, own, 0); }
+		public static void FillAsset(Component c, List<Component> own) { Fill(c, own, 0); }
 	}
 }
