@@ -189,7 +189,6 @@ namespace UnityEngine
 		{
 			if (orthographic)
 			{
-				var o = transform.TransformPoint(new Vector3((v.x * 2 - 1) * orthographicSize * aspect, (v.y * 2 - 1) * orthographicSize, 0)) ;
 				return new Ray(transform.position + transform.rotation * new Vector3((v.x * 2 - 1) * orthographicSize * aspect, (v.y * 2 - 1) * orthographicSize, 0), transform.forward);
 			}
 			var dir = new Vector3((v.x * 2 - 1) * TanHalf * aspect, (v.y * 2 - 1) * TanHalf, 1f);
