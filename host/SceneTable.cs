@@ -22,6 +22,7 @@ namespace Host
 			SortingLayer.Add("Tutorial");
 			SceneManager.Prefab<EnvironmentSettingsPopupController>(SkyToggleGroup);
 			SceneManager.Prefab<HeaderManager>(h => { h.GetComponent<Animator>().Play("Hide"); Nest(h, "expText", "expGroupTr"); Nest(h, "goldText", "goldGroupTr"); Nest(h, "crystalText", "crystalGroupTr"); Nest(h, "expUpRestTimeText", "expUpGroupTr"); });
+			SceneManager.Prefab<EnemyDropUIController>(d => { Nest(d, "crystalText", "crystalGroupTr"); Nest(d, "expUpRateText", "expUpGroupTr"); });
 			SceneManager.Prefab<SuppressionEnemyListButtonController>(b => Nest(b, "restTimeText", "cooltimeGroupTr"));
 			SceneManager.Prefab<SuppressionEnemyInfoPopupController>(p => Nest(p, "restTimeText", "restTimeGroupTr"));
 			SceneManager.Prefab<BattleCharaListButtonController>(b => Group(b, "lvGroup", "lvText", "lvUpCostText", "lvUpButton"));

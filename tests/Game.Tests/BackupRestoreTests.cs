@@ -129,6 +129,10 @@ namespace Game.Tests
 			Assert.Equal(wrong, Restore("ZZZZZZZZZZ", password));
 			Assert.Null(Restore(code, password));
 			RunUntil(() => ActiveScene() == "Battle");
+			// 2時間前の復元でもまだ締め出される
+			var saved = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(SaveFile(code)));
+			saved["RestoreDateTime"] = DateTime.Now.AddHours(-2).Ticks;
+			File.WriteAllText(SaveFile(code), saved.ToJsonString());
 
 			NewSaveOnTheSameServer();
 			Assert.Equal("同じデータで24時間以内にリストアできません", Restore(code, password));

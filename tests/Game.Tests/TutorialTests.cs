@@ -57,6 +57,9 @@ namespace Game.Tests
 			Assert.Equal(SingletonClass<BattleModel>.Instance.CurrentEnemyData.Mhp, SingletonClass<BattleModel>.Instance.CurrentEnemyData.Hp);
 
 			Tap();
+			// 隠れたパネルはバトルを待つ間に映らない
+			Run(1f);
+			Assert.DoesNotContain("messageText", Show());
 			Read("キャラボタンからキャラを強化できます。", 30);
 			Assert.Equal(new[] { true, false, false, false, false }, Footer());
 			var canvas = GameHost.Find("charaButton").GetComponent<Canvas>();
