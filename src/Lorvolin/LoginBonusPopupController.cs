@@ -22,6 +22,8 @@ namespace Lorvolin
 
         System.Action onClosed;
 
+        RenderTexture renderTexture;
+
         public void SetUp(System.Action onClosed)
         {
             this.onClosed = onClosed;
@@ -69,7 +71,7 @@ namespace Lorvolin
             HeaderManager.Instance.Refresh();
 
             // Builds a 300x300 texture so the effect camera renders into the RawImage.
-            var renderTexture = new RenderTexture(300, 300, 32, RenderTextureFormat.ARGB32);
+            renderTexture = new RenderTexture(300, 300, 32, RenderTextureFormat.ARGB32);
             effectCamera.targetTexture = renderTexture;
             effectRawImage.texture = renderTexture;
         }
@@ -80,6 +82,12 @@ namespace Lorvolin
             // onClosed runs after the hide animation starts and must be set, since SetUp stores it
             // without a null check.
             onClosed();
+        }
+
+        void OnDestroy()
+        {
+            // The texture made in SetUp is released with the popup.
+            Destroy(renderTexture);
         }
     }
 }

@@ -100,11 +100,14 @@ namespace Lorvolin
                 else
                 {
                     var battleCharaMaster = MasterDataManager.Instance.GetBattleCharaMasterById(charaId);
-                    // The sprite is set when loading completes; a quick reselect can let a slower,
-                    // earlier load overwrite the newer image.
+                    // The sprite is set when loading completes, only if the slot still holds this
+                    // chara, so a slower, earlier load does not overwrite the newer image.
                     ResourceLoader.LoadBattleCharaImageInfo(battleCharaMaster.ResourceName, charaImageInfo =>
                     {
-                        charaSelection1Image.sprite = charaImageInfo.IconSprite;
+                        if (selectedCharaIds[0] == charaId)
+                        {
+                            charaSelection1Image.sprite = charaImageInfo.IconSprite;
+                        }
                     });
                 }
             });
@@ -120,7 +123,10 @@ namespace Lorvolin
                     var battleCharaMaster = MasterDataManager.Instance.GetBattleCharaMasterById(charaId);
                     ResourceLoader.LoadBattleCharaImageInfo(battleCharaMaster.ResourceName, charaImageInfo =>
                     {
-                        charaSelection2Image.sprite = charaImageInfo.IconSprite;
+                        if (selectedCharaIds[1] == charaId)
+                        {
+                            charaSelection2Image.sprite = charaImageInfo.IconSprite;
+                        }
                     });
                 }
             });
