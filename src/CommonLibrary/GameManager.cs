@@ -749,7 +749,10 @@ namespace CommonLibrary
 			string userCode					= playerInfo.BackUpUserCode;
 			string password					= playerInfo.BackUpPassword;
 			string settingData				= JsonUtility.ToJson(settingInfo);
+			// サーバーにはパスワードのハッシュだけを置くので、プレイヤー情報からは外す
+			playerInfo.BackUpPassword		= null;
 			string playerData				= JsonUtility.ToJson(playerInfo);
+			playerInfo.BackUpPassword		= password;
 			string battleCharaOwnList		= JsonUtility.ToJson(new JsonSerialization<BattleCharaOwnData>(this.battleCharaOwnList));
 			string supportCharaOwnList		= JsonUtility.ToJson(new JsonSerialization<SupportCharaOwnData>(this.supportCharaOwnList));
 			string itemOwnList				= JsonUtility.ToJson(new JsonSerialization<ItemOwnData>(this.itemOwnList));
@@ -767,6 +770,8 @@ namespace CommonLibrary
 		{
 			settingInfo					= JsonUtility.FromJson<SettingInfo>(saveData.SettingData);
 			playerInfo					= JsonUtility.FromJson<PlayerInfo>(saveData.PlayerData);
+			// サーバーのプレイヤー情報にパスワードは無いので、入力されたものを持つ
+			playerInfo.BackUpPassword	= saveData.Password;
 			// Restore replaces the in-memory state only. It is written to storage on the next
 			// SaveData that is outside the throttle window.
 			battleCharaOwnList			= JsonUtility.FromJson<JsonSerialization<BattleCharaOwnData>>(saveData.BattleCharaOwnList).ToList();

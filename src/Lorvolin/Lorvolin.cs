@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using CommonLibrary;
@@ -25,6 +27,8 @@ namespace Lorvolin
         private readonly string SaveDataObjectName = "SaveData";
         private readonly string DataVersionColumnName = "DataVersion";
         private readonly string PasswordColumnName = "Password";
+        private readonly string PasswordHashPrefix = "pbkdf2:";
+        private readonly int PasswordHashIterations = 100000;
         private readonly string SettingDataColumnName = "SettingData";
         private readonly string PlayerDataColumnName = "PlayerData";
         private readonly string BattleCharaOwnListColumnName = "BattleCharaOwnList";
@@ -79,7 +83,7 @@ namespace Lorvolin
         }
 
         /// <summary>Firebase接続状態.</summary>
-        private bool isConnected = true;
+        private bool isConnected;
 
         private Firebase.FirebaseApp firebaseApp;
 
@@ -122,6 +126,7 @@ namespace Lorvolin
                     }
                     else
                     {
+                        isConnected = true;
                         onCompleted.Invoke();
                     }
                 });
@@ -135,6 +140,7 @@ namespace Lorvolin
         {
             saveDataReference = null;
             firebaseApp = null;
+            isConnected = false;
         }
 
         /// <summary>
@@ -147,7 +153,11 @@ namespace Lorvolin
         {
             this.saveDataReference.Child(userCode).GetValueAsync().ContinueWith(task =>
             {
-                if (task.IsFaulted)
+                if (task.IsCanceled)
+                {
+                    onError.Invoke(FirebaseErrorType.Cancelled);
+                }
+                else if (task.IsFaulted)
                 {
                     onError.Invoke(FirebaseErrorType.SelectDataFailed);
                 }
@@ -170,7 +180,11 @@ namespace Lorvolin
         {
             this.saveDataReference.Child(userCode).GetValueAsync().ContinueWith(task =>
             {
-                if (task.IsFaulted)
+                if (task.IsCanceled)
+                {
+                    onError.Invoke(FirebaseErrorType.Cancelled);
+                }
+                else if (task.IsFaulted)
                 {
                     onError.Invoke(FirebaseErrorType.InsertDataFailed);
                 }
@@ -184,7 +198,9 @@ namespace Lorvolin
                     else
                     {
                         string storedPassword = (string)snapshot.Child(PasswordColumnName).GetValue(true);
-                        if (string.IsNullOrEmpty(storedPassword) || storedPassword.Equals(password) == false)
+                        // ハッシュで保存する前のバックアップは、平文のパスワードと比べる
+                        string inputPassword = storedPassword != null && storedPassword.StartsWith(PasswordHashPrefix) ? HashPassword(userCode, password) : password;
+                        if (string.IsNullOrEmpty(storedPassword) || storedPassword.Equals(inputPassword) == false)
                         {
                             onError.Invoke(FirebaseErrorType.PasswordIncorrect);
                             return;
@@ -239,7 +255,7 @@ namespace Lorvolin
         {
             Dictionary<string, object> saveDataObject = new Dictionary<string, object>();
             saveDataObject.Add(DataVersionColumnName, saveData.DataVersion);
-            saveDataObject.Add(PasswordColumnName, saveData.Password);
+            saveDataObject.Add(PasswordColumnName, HashPassword(saveData.UserCode, saveData.Password));
             saveDataObject.Add(SettingDataColumnName, saveData.SettingData);
             saveDataObject.Add(PlayerDataColumnName, saveData.PlayerData);
             saveDataObject.Add(BattleCharaOwnListColumnName, saveData.BattleCharaOwnList);
@@ -255,7 +271,11 @@ namespace Lorvolin
             this.saveDataReference.UpdateChildrenAsync(update).ContinueWith(
                 task =>
                 {
-                    if (task.IsFaulted)
+                    if (task.IsCanceled)
+                    {
+                        onError.Invoke(FirebaseErrorType.Cancelled);
+                    }
+                    else if (task.IsFaulted)
                     {
                         onError.Invoke(FirebaseErrorType.InsertDataFailed);
                     }
@@ -277,7 +297,11 @@ namespace Lorvolin
             this.saveDataReference.Child(userCode).Child(this.RestoreDateTimeColumnName).SetValueAsync(System.DateTime.Now.Ticks).ContinueWith(
                 task =>
                 {
-                    if (task.IsFaulted)
+                    if (task.IsCanceled)
+                    {
+                        onError.Invoke(FirebaseErrorType.Cancelled);
+                    }
+                    else if (task.IsFaulted)
                     {
                         onError.Invoke(FirebaseErrorType.InsertDataFailed);
                     }
@@ -301,7 +325,11 @@ namespace Lorvolin
             this.saveDataReference.UpdateChildrenAsync(update).ContinueWith(
                 task =>
                 {
-                    if (task.IsFaulted)
+                    if (task.IsCanceled)
+                    {
+                        onError.Invoke(FirebaseErrorType.Cancelled);
+                    }
+                    else if (task.IsFaulted)
                     {
                         onError.Invoke(FirebaseErrorType.InsertDataFailed);
                     }
@@ -310,6 +338,17 @@ namespace Lorvolin
                         onCompleted.Invoke();
                     }
                 });
+        }
+
+        /// <summary>
+        /// パスワードをユーザコードをソルトにしたハッシュにする（サーバーに平文を置かない）.
+        /// </summary>
+        /// <param name="userCode">ユーザコード</param>
+        /// <param name="password">パスワード</param>
+        private string HashPassword(string userCode, string password)
+        {
+            byte[] hash = Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(password), Encoding.UTF8.GetBytes(userCode), PasswordHashIterations, HashAlgorithmName.SHA256, 32);
+            return PasswordHashPrefix + Convert.ToBase64String(hash);
         }
 
         #endregion

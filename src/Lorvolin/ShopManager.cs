@@ -30,6 +30,9 @@ namespace Lorvolin
         [SerializeField] Button iapRestoreButton;
         [SerializeField] Button backButton;
         [SerializeField] RectTransform purchasingFilterTr;
+
+        // 一覧の更新ごとに増やし、前の更新の読み込み完了ではボタンを作らない
+        int productListUpdateCount;
         #endregion
 
         #region Unityコールバック
@@ -130,6 +133,7 @@ namespace Lorvolin
             // Old buttons are cleared before rebuilding; buttons are created later in load
             // callbacks, so order follows load completion.
             productListHolderTr.gameObject.Children().Destroy();
+            var updateCount = ++productListUpdateCount;
 
             var targetShopMasterList = new List<Master.ShopProductMaster.Param>(); // 更新に必要な商品データList
 
@@ -157,7 +161,7 @@ namespace Lorvolin
                         var itemMaster = MasterDataManager.Instance.GetItemMasterById(product.ProductId);
                         ResourceLoader.LoadItemInfo(itemMaster.ResourceName, (i) =>
                         {
-                            CreateProductButton(product, i.IconSprite, itemMaster.Name);
+                            if (updateCount == productListUpdateCount) { CreateProductButton(product, i.IconSprite, itemMaster.Name); }
                         });
                         break;
 
@@ -165,7 +169,7 @@ namespace Lorvolin
                         var battleCharaMaster = MasterDataManager.Instance.GetBattleCharaMasterById(product.ProductId);
                         ResourceLoader.LoadBattleCharaImageInfo(battleCharaMaster.ResourceName, (bc) =>
                         {
-                            CreateProductButton(product, bc.IconSprite, battleCharaMaster.ShortName);
+                            if (updateCount == productListUpdateCount) { CreateProductButton(product, bc.IconSprite, battleCharaMaster.ShortName); }
                         });
                         break;
 
@@ -173,7 +177,7 @@ namespace Lorvolin
                         var supportCharaMaster = MasterDataManager.Instance.GetSupportCharaMasterById(product.ProductId);
                         ResourceLoader.LoadSupportCharaInfo(supportCharaMaster.ResourceName, (s) =>
                         {
-                            CreateProductButton(product, s.IconSprite, supportCharaMaster.ShortName);
+                            if (updateCount == productListUpdateCount) { CreateProductButton(product, s.IconSprite, supportCharaMaster.ShortName); }
                         });
                         break;
 

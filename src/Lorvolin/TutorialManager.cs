@@ -234,7 +234,8 @@ namespace Lorvolin
                     // a Button.
                     var obj = GameObject.Find(name);
                     var canvas = obj.GetComponent<Canvas>();
-                    if (canvas == null) { canvas = obj.AddComponent<Canvas>(); }
+                    var isCanvasAdded = canvas == null;
+                    if (isCanvasAdded) { canvas = obj.AddComponent<Canvas>(); }
                     // A high-order override canvas on the Tutorial sorting layer lifts the target
                     // above the tap area so it alone gets clicks.
                     canvas.overrideSorting = true;
@@ -242,21 +243,24 @@ namespace Lorvolin
                     canvas.sortingOrder = 100;
 
                     var raycaster = obj.GetComponent<GraphicRaycaster>();
-                    if (raycaster == null) { raycaster = obj.AddComponent<GraphicRaycaster>(); }
+                    var isRaycasterAdded = raycaster == null;
+                    if (isRaycasterAdded) { raycaster = obj.AddComponent<GraphicRaycaster>(); }
                     raycaster.ignoreReversedGraphics = true;
                     // Forces canvas updates so the new sorting takes effect before the next input.
                     Canvas.ForceUpdateCanvases();
 
                     var button = obj.GetComponent<Button>();
-                    button.OnClickAsObservable().Take(1).Subscribe(x =>
+                    button.OnClickAsObservable().Take(1).TakeUntilDestroy(this).Subscribe(x =>
                     {
                         isWaitingForUserOperation = false;
                         if (currentScript.Parameter2.Equals("Next")) { PlayNextScript(); }
-                        // After the click, the added raycaster and canvas are removed so the
-                        // target draws normally again.
-                        Destroy(raycaster);
+                    }, () =>
+                    {
+                        // After the click, or when the manager is destroyed first, the added
+                        // raycaster and canvas are removed so the target draws normally again.
+                        if (isRaycasterAdded) { Destroy(raycaster); }
                         canvas.overrideSorting = false;
-                        Destroy(canvas);
+                        if (isCanvasAdded) { Destroy(canvas); }
                     });
                 }
                 else if (command.Equals("event"))

@@ -78,7 +78,8 @@ namespace Game.Tests
 			Assert.Contains("backupResultPopupPrefab(Clone)/userCodeText  \"" + info.BackUpUserCode + "\"", Show());
 			Assert.Contains("backupResultPopupPrefab(Clone)/passwordText  \"" + info.BackUpPassword + "\"", Show());
 			var saved = JsonDocument.Parse(File.ReadAllText(SaveFile(info.BackUpUserCode))).RootElement;
-			Assert.Equal(info.BackUpPassword, saved.GetProperty("Password").GetString());
+			// サーバーにパスワードの平文を置かない
+			Assert.DoesNotContain(info.BackUpPassword, File.ReadAllText(SaveFile(info.BackUpUserCode)));
 			Assert.Contains("\"bgmVolume\":0.2", saved.GetProperty("SettingData").GetString());
 			Assert.Equal(1, info.BackUpCount);
 			Assert.Contains(16, GameManager.Instance.AchievedAchievementIdList);
@@ -108,7 +109,7 @@ namespace Game.Tests
 			info = GameManager.Instance.PlayerInfo;
 			Assert.True(info.IsTutorialEnd);
 			Assert.Equal(gold, info.Gold);
-			Assert.Equal(code, info.BackUpUserCode);
+			Assert.Equal((code, password), (info.BackUpUserCode, info.BackUpPassword));
 			Assert.Equal(0.2f, GameManager.Instance.SettingInfo.BgmVolume);
 			Assert.Equal(charas, JsonSerializer.Serialize(GameManager.Instance.BattleCharaOwnList));
 			Assert.Equal(1, info.BackUpCount);

@@ -165,5 +165,23 @@ namespace Game.Tests
 			Run(0.1f);
 			Assert.False(TutorialManager.IsValid);
 		}
+
+		[Fact]
+		public void SkippingWhileAButtonIsAwaitedLeavesThatButtonPlain()
+		{
+			StartTutorial("moveScene|Battle|Next", "event|FirstBattle", "waitForClick|charaButton|Next", "moveScene|Title|Next");
+			RunUntil(() => Show().Contains("charaButton") && GameHost.Find("charaButton").GetComponent<Canvas>() != null, 30);
+			Click("tutorialSkipButton");
+			Run(0.5f);
+			Click("okButton");
+			Run(1f);
+			Assert.False(TutorialManager.IsValid);
+			Assert.Null(GameHost.Find("charaButton").GetComponent<Canvas>());
+			// 終わった台本は進まない
+			Click("charaButton");
+			Run(2f);
+			Assert.Equal("Battle", ActiveScene());
+			Assert.Contains("CharaListManager/closeButton", Show());
+		}
 	}
 }
