@@ -216,11 +216,11 @@ namespace Lorvolin
                                 .Subscribe(__ =>
                                 {
                                     // After 1.5 s held, levels up at most once every 0.5 s; it
-                                    // stops once the finger moves 30 units or more from where it
-                                    // started.
+                                    // stops once the finger lifts or moves 30 units or more from
+                                    // where it started.
                                     lvupButtonLongPressDisposable = this.UpdateAsObservable()
+                                        .TakeWhile((x) => CommonLibrary.InputManager.IsSingleTap)
                                         .ThrottleFirst(TimeSpan.FromSeconds(0.5f))
-                                        .Where((x) => CommonLibrary.InputManager.IsSingleTap)
                                         .TakeWhile(x => (startPoint - InputManager.SinglePosition).magnitude < 30.0f)
                                         .Subscribe(___ =>
                                         {

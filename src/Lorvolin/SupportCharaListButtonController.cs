@@ -101,8 +101,8 @@ namespace Lorvolin {
                             // 1.5秒押し続けていたら連続でレベルアップ
                             lvupButtonDownDisposable = this.DelayTime(1.5f).Subscribe(__ => {
                                 lvupButtonLongPressDisposable = this.UpdateAsObservable()
+                                    .TakeWhile(x => InputManager.IsSingleTap)
                                     .ThrottleFirst(System.TimeSpan.FromSeconds(0.5))
-                                    .Where(x => InputManager.IsSingleTap)
                                     .TakeWhile((x) => (startPoint - InputManager.SinglePosition).magnitude < 30f)
                                     .Subscribe(___ => {
 

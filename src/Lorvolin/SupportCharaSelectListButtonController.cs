@@ -46,12 +46,11 @@ namespace Lorvolin
 
         public void SetUp(int battleCharaId, SupportCharaData supportCharaData, Action onButtonClicked)
         {
-            // All fields, including supportCharaData, are set only inside this callback, so
-            // UpdateInfo must not run before the load completes.
+            // supportCharaData is set before the load, so UpdateInfo may run while it is still
+            // loading; the other fields are set only inside the callback.
+            this.supportCharaData = supportCharaData;
             ResourceLoader.LoadSupportCharaInfo(supportCharaData.Master.ResourceName, (SupportCharaInfoScriptableObject sc) =>
             {
-                this.supportCharaData = supportCharaData;
-
                 this.charaNameText.text = this.supportCharaData.Master.ShortName;
                 this.charaLvText.text = $"Lv.{this.supportCharaData.OwnData.Lv}/{this.supportCharaData.OwnData.MaxLv}";
                 // UsableSupportEffectArray must hold at least one entry; a second effect is

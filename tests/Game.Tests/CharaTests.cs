@@ -107,13 +107,22 @@ namespace Game.Tests
 			GameHost.PointerDown(Haru + "lvGroup/lvUpButton", 2.6f);
 			Run(3f);
 			Assert.Equal(6, Game.GetBattleCharaOwnDataById(1).Lv);
+			// 指を離した後は、同じ所に触れても（ナツの短い長押し）ハルは上がらない
+			GameHost.PointerDown(Row(1) + "lvGroup/lvUpButton", 1f);
+			Run(1.5f);
+			Assert.Equal(6, Game.GetBattleCharaOwnDataById(1).Lv);
 
 			Game.AddSupportCharaOwnData(1);
+			Game.AddSupportCharaOwnData(2);
 			ClickAndWait("supportCharaButton");
 			int exp = Game.PlayerInfo.Exp;
 			GameHost.PointerDown("supportCharaListButtonPrefab(Clone)[0]/lvGroup/lvUpButton");
 			Assert.Equal(2, Game.GetSupportCharaOwnDataById(1).Lv);
 			Assert.Equal(exp - 20, Game.PlayerInfo.Exp);
+			Run(2f);
+			GameHost.PointerDown("supportCharaListButtonPrefab(Clone)[1]/lvGroup/lvUpButton", 1f);
+			Run(1.5f);
+			Assert.Equal(2, Game.GetSupportCharaOwnDataById(1).Lv);
 		}
 
 		[Fact]
@@ -215,6 +224,14 @@ namespace Game.Tests
 			Assert.Equal(0, haru.Attendant1Id);
 			Assert.Equal(1, Game.GetBattleCharaOwnDataById(2).Attendant1Id);
 			Assert.Contains(Haru + slots + "[0]/statusText  \"空\"", Show());
+
+			// 開いてすぐ（一覧の読み込み前に）外すボタンを押しても外れ、ナツの枠も空になる
+			ClickAndWait(popup + "closeButton");
+			Click(Row(1) + slots + "[0]/button");
+			ClickAndWait("detachButton");
+			Assert.Equal(0, Game.GetBattleCharaOwnDataById(2).Attendant1Id);
+			Assert.Contains(Row(1) + slots + "[0]/statusText  \"空\"", Show());
+			Assert.Empty(UnityEngine.Debug.Errors);
 		}
 
 		/// <summary> 詳細の強化ボタンを押し、確認の Yes を押す </summary>
