@@ -8,19 +8,19 @@ using UnityEngine;
 public class TransformUtilsEx
 {
     /// <summary>
-    /// Turns two world positions into cylinder coordinates around the pivot: height, radius and
-    /// angle in radians. The angle is measured from the pivot's right axis.
+    /// Turns two world positions into cylinder coordinates around the pivot: height above the
+    /// pivot, radius and angle in radians. The angle is measured from the pivot's right axis.
     /// </summary>
     public static RotationValue GetRotationValue(Transform pivotTr, Vector3 fromPos, Vector3 toPos, bool isClockwise)
     {
         /// fromPos
-        var fromY = fromPos.y;
+        var fromY = fromPos.y - pivotTr.position.y;
 
         var tmpPivotPos = pivotTr.position;
-        tmpPivotPos.y = fromY;
+        tmpPivotPos.y = fromPos.y;
         var fromR = Vector3.Distance(tmpPivotPos, fromPos);
 
-        var fromAngle = Vector3.Angle(pivotTr.right, (new Vector3(fromPos.x, 0f, fromPos.z) - pivotTr.position).normalized);
+        var fromAngle = Vector3.Angle(pivotTr.right, (fromPos - tmpPivotPos).normalized);
         if (!IsPosInFrontOfFocusTr(pivotTr, fromPos))
         {
             // Vector3.Angle only returns values from 0 to 180. Points behind the pivot are
@@ -29,13 +29,13 @@ public class TransformUtilsEx
         }
 
         /// toPos
-        var toY = toPos.y;
+        var toY = toPos.y - pivotTr.position.y;
 
         var tmpPivotPos2 = pivotTr.position;
-        tmpPivotPos2.y = toY;
+        tmpPivotPos2.y = toPos.y;
         var toR = Vector3.Distance(tmpPivotPos2, toPos);
 
-        var toAngle = Vector3.Angle(pivotTr.right, (new Vector3(toPos.x, 0f, toPos.z) - pivotTr.position).normalized);
+        var toAngle = Vector3.Angle(pivotTr.right, (toPos - tmpPivotPos2).normalized);
         if (!IsPosInFrontOfFocusTr(pivotTr, toPos))
         {
             toAngle = 360 - toAngle;

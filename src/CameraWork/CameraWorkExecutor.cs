@@ -103,9 +103,10 @@ namespace CameraWork
             mainCamera = cameraTr.GetComponent<Camera>();
 
             var cameraFilterRenderer = cameraFilterTr.GetComponent<MeshRenderer>();
-            // Works on a copy of the filter material so colour changes do not leak into the shared
-            // asset. The filter starts fully transparent and hidden.
-            cameraFilterMaterial = Instantiate(cameraFilterRenderer.material);
+            // Works on the renderer's own copy of the filter material (made once, on the first
+            // access) so colour changes do not leak into the shared asset. The filter starts fully
+            // transparent and hidden.
+            cameraFilterMaterial = cameraFilterRenderer.material;
             cameraFilterMaterial.SetColor("_Color", new Color(0f, 0f, 0f, 0f));
             cameraFilterRenderer.material = cameraFilterMaterial;
             cameraFilterTr.gameObject.SetActive(false);
@@ -277,11 +278,11 @@ namespace CameraWork
                 return;
             }
 
-            // Lerps the raw euler z value, so going from 350 to 10 turns through 340° rather than
-            // 20°. Pitch and yaw are forced to 0.
+            // Lerps the z angle the short way, so going from 350 to 10 turns through 20°. Pitch and
+            // yaw are forced to 0.
             this.TweenAsObservable(0f, 1f, cameraWork.Duration, cameraWork.EaseType, cameraWork.IsRealTime).Subscribe(f =>
             {
-                var zAngle = Mathf.Lerp(orgZAngle, finalZAngle, f);
+                var zAngle = Mathf.LerpAngle(orgZAngle, finalZAngle, f);
                 cameraTr.localEulerAngles = new Vector3(0f, 0f, zAngle);
             },
             () =>

@@ -366,9 +366,9 @@ namespace CommonLibrary
             }
             else if (ts.Days >= 2)
             {
-                // A gap of two or more days resets the streak to 0, not 1. Initialize starts the
-                // streak at 1.
-                ConsecutiveLoginCount = 0;
+                // A gap of two or more days starts a new streak at 1, today's login, as Initialize
+                // does.
+                ConsecutiveLoginCount = 1;
             }
 
             // This is updated on every call, including same-day calls, so the next comparison is

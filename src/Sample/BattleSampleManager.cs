@@ -174,8 +174,7 @@ namespace Sample
                     ResourceLoader.LoadBattleCharaController(charaData1.ResourceName, (pc) =>
                     {
                         // Character loads are asynchronous, so chara1 and chara2 stay null until
-                        // these callbacks run; attack buttons pressed before then have no
-                        // character to act on.
+                        // these callbacks run; attack buttons pressed before then are ignored.
                         chara1 = Instantiate(pc, playerHolderTr1);
 
                         // Every spawned character gets a shader changer, because skill camera work
@@ -275,9 +274,9 @@ namespace Sample
             #endregion
 
             // Attacks run only in normal camera mode, so a skill camera sequence cannot be started
-            // on top of another one.
+            // on top of another one, and only while the character is on stage.
             reimuAttackButton1.OnClickAsObservable()
-                .Where(x => sampleCameraController.IsCameraNormalMode)
+                .Where(x => sampleCameraController.IsCameraNormalMode && chara1 != null)
                 .Subscribe(_ =>
                 {
                     chara1.AttackNormal(() =>
@@ -289,21 +288,21 @@ namespace Sample
                 });
 
             reimuAttackButton2.OnClickAsObservable()
-                .Where(x => sampleCameraController.IsCameraNormalMode)
+                .Where(x => sampleCameraController.IsCameraNormalMode && chara1 != null)
                 .Subscribe(_ =>
                 {
                     PlaySkillAnimation(charaData1, chara1, 250, true);
                 });
 
             reimuAttackButton3.OnClickAsObservable()
-                .Where(x => sampleCameraController.IsCameraNormalMode)
+                .Where(x => sampleCameraController.IsCameraNormalMode && chara1 != null)
                 .Subscribe(_ =>
                 {
                     PlaySkillAnimation(charaData1, chara1, 1400, false);
                 });
 
             marisaAttackButton1.OnClickAsObservable()
-                .Where(x => sampleCameraController.IsCameraNormalMode)
+                .Where(x => sampleCameraController.IsCameraNormalMode && chara2 != null)
                 .Subscribe(_ =>
                 {
                     chara2.AttackNormal(() =>
@@ -315,14 +314,14 @@ namespace Sample
                 });
 
             marisaAttackButton2.OnClickAsObservable()
-                .Where(x => sampleCameraController.IsCameraNormalMode)
+                .Where(x => sampleCameraController.IsCameraNormalMode && chara2 != null)
                 .Subscribe(_ =>
                 {
                     PlaySkillAnimation(charaData2, chara2, 400, true);
                 });
 
             marisaAttackButton3.OnClickAsObservable()
-                .Where(x => sampleCameraController.IsCameraNormalMode)
+                .Where(x => sampleCameraController.IsCameraNormalMode && chara2 != null)
                 .Subscribe(_ =>
                 {
                     PlaySkillAnimation(charaData2, chara2, 2000, false);

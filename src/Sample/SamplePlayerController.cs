@@ -33,6 +33,7 @@ namespace Sample
         private Transform childTr;
         
         private SkinnedMeshRenderer faceMeshRenderer;
+        private Material faceMaterial;
 
         private void Start()
         {
@@ -47,8 +48,8 @@ namespace Sample
                 faceMeshRenderer = faceObj.GetComponent<SkinnedMeshRenderer>();
                 // Copies the face material so texture swaps affect only this character, not others
                 // sharing the asset.
-                var instanceMaterial = Instantiate(faceMeshRenderer.material);
-                faceMeshRenderer.material = instanceMaterial;
+                faceMaterial = Instantiate(faceMeshRenderer.sharedMaterial);
+                faceMeshRenderer.material = faceMaterial;
             }
             
             // The animator controller must hold an ObservableStateMachineTrigger; entering Idle
@@ -79,6 +80,13 @@ namespace Sample
                         }
                     }
                 });
+        }
+
+        private void OnDestroy()
+        {
+            // The face copy belongs to this character only, so it goes with it.
+            if (faceMaterial != null)
+                Destroy(faceMaterial);
         }
 
         public void SetNeutral()

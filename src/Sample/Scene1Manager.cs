@@ -93,18 +93,20 @@ namespace Sample
             var player = charaHolderTr.GetComponentInChildren<BattleCharaController>();
 
             // ボタン機能登録123
-            button1.OnClickAsObservable().Subscribe(_ =>
+            // player is null while a swap load is pending, when the old character is gone and the
+            // presses are ignored.
+            button1.OnClickAsObservable().Where(_ => player != null).Subscribe(_ =>
             {
                 charaAnimator.SetTrigger("Atk1");
             });
-            button2.OnClickAsObservable().Subscribe(_ =>
+            button2.OnClickAsObservable().Where(_ => player != null).Subscribe(_ =>
             {
                 charaAnimator.SetTrigger("Atk2");
             });
-            button3.OnClickAsObservable().Subscribe(_ =>
+            button3.OnClickAsObservable().Where(_ => player != null).Subscribe(_ =>
             {
-                // The executor callbacks are reassigned on every press, so they always capture the
-                // current player reference from Initialize, not a swapped-in character.
+                // The executor callbacks are reassigned on every press, so they capture the player
+                // of the latest swap.
                 sampleCameraController.ChangeStatusToSkill();
 
                 cameraWorkExecutor.ShowSkillNameUI = () =>
@@ -151,6 +153,7 @@ namespace Sample
                     // The old character is destroyed before the load starts, so the holder is
                     // empty until the load callback runs.
                     charaHolderTr.gameObject.Children().Destroy();
+                    player = null;
                     var battleCharaMaster = MasterDataManager.Instance.GetBattleCharaMasterById(battleCharaId);
                     ResourceLoader.LoadBattleCharaController(battleCharaMaster.ResourceName, (prefab) =>
                     {
@@ -162,6 +165,7 @@ namespace Sample
                         // the instantiated root.
                         charaTr = inst.transform.GetChild(0);
                         charaAnimator = charaTr.GetComponent<Animator>();
+                        player = inst;
                     });
 
                 });
@@ -224,10 +228,12 @@ namespace Sample
             // シーン遷移ボタン
             gotoBattleButton.OnClickAsObservable().Subscribe(_ =>
             {
+                Time.timeScale = 1;
                 UnityEngine.SceneManagement.SceneManager.LoadScene("BattleSampleScene");
             });
             gotoUIButton.OnClickAsObservable().Subscribe(_ =>
             {
+                Time.timeScale = 1;
                 UnityEngine.SceneManagement.SceneManager.LoadScene("CharaList");
             });
 

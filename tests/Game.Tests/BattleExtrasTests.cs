@@ -246,7 +246,7 @@ namespace Game.Tests
 			Player.LastLoginTime = DateTime.Now.AddDays(-3).Ticks;
 			Assert.True(Player.Login());
 			Assert.Equal(3, Player.TotalLoginCount);
-			Assert.Equal(0, Player.ConsecutiveLoginCount);
+			Assert.Equal(1, Player.ConsecutiveLoginCount);
 		}
 
 		[Fact]

@@ -123,6 +123,10 @@ namespace Game.Tests
 			Click("charaChangeButtonHolderTr/charaChangeButtonPrefab(Clone)[0]");
 			Run(0.1f);
 			Assert.Equal(0, GameHost.Find("BattleSampleManager/playerHolderTr1").transform.childCount);
+			RunUntil(() => UnityEngine.Object.FindObjectOfType<Sample.SampleCameraController>().IsCameraNormalMode);
+			Click("reimuAttackButton1");
+			Click("reimuAttackButton2");
+			Assert.Empty(UnityEngine.Debug.Errors);
 			Click("charaChangeButtonHolderTr/charaChangeButtonPrefab(Clone)[3]");
 			Run(0.1f);
 			GameHost.Find("playerHolderTr1/Fuyu(Clone)");
@@ -188,7 +192,12 @@ namespace Game.Tests
 
 			Click("charaChangeButtonHolderTr/charaChangeButtonPrefab(Clone)[1]");
 			Run(0.1f);
-			GameHost.Find("charaHolderTr/Natsu(Clone)");
+			var natsu = GameHost.Find("charaHolderTr/Natsu(Clone)").GetComponent<BattleCharaController>();
+			RunUntil(() => UnityEngine.Object.FindObjectOfType<CutInController>() == null);
+			Click("button3");
+			RunUntil(() => UnityEngine.Object.FindObjectOfType<CutInController>() != null);
+			Assert.Contains(UnityEngine.Object.FindObjectOfType<CutInController>().GetComponentsInChildren<Image>(), i => i.sprite == natsu.CutinSprite);
+			Run(2f);
 			Click("enemyChangeButtonHolderTr/charaChangeButtonPrefab(Clone)[2]");
 			Run(0.1f);
 			GameHost.Find("enemyHolderTr/Hitodama(Clone)");
@@ -198,8 +207,10 @@ namespace Game.Tests
 			Click("timeScaleButton");
 			Assert.Equal(0.1f, Time.timeScale);
 			Click("timeScaleButton");
+			Click("timeScaleButton");
 			Click("gotoBattleButton");
 			RunUntil(() => ActiveScene() == "BattleSampleScene");
+			Assert.Equal(1f, Time.timeScale);
 			Assert.Empty(UnityEngine.Debug.Errors);
 		}
 

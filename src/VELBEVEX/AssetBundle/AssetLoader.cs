@@ -160,7 +160,7 @@ namespace VELBEVEX.AssetBundle
             else
             {
                 return Observable.Merge(
-                        assetNames.Select((assetName, i) => LoadAsObservable<T>(assetBundleName, assetName)
+                        assetNames.Select((assetName, i) => LoadAsObservable<T>(assetBundleName, assetName, isAutoUnload, retryHandlingEvent)
                             .Select(obj => new { obj, i }))
                     )
                     .ToList()

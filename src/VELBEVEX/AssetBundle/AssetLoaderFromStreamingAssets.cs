@@ -83,6 +83,7 @@ namespace VELBEVEX.AssetBundle
 				.Subscribe(_ =>
 					{
 						var bundle = loadRequest.assetBundle;
+						loadRequest.Dispose();
 						if (null != bundle)
 						{
 							completedEvent(bundle);
@@ -140,6 +141,7 @@ namespace VELBEVEX.AssetBundle
 						{
 							errorEvent(new AssetBundleException(ErrorType.Timeout));
 						}
+						loadRequest.Dispose();
 					});
 		}
 	}
