@@ -8,6 +8,7 @@ namespace Lorvolin
     /// </summary>
     public class BattleCharaAnimationEventController : MonoBehaviour
     {
+        [SerializeField]
         List<TrailRenderer> trailRendererList;
         // Start is called before the first frame update
         void Start()
@@ -15,8 +16,8 @@ namespace Lorvolin
         }
 
         /// <summary>
-        /// This turns on every trail in the list. It has no effect on an empty list and throws if
-        /// the list is null.
+        /// This turns on every trail in the list set on the prefab. It has no effect on an empty
+        /// list.
         /// </summary>
         void EnableTrailRenderer()
         {

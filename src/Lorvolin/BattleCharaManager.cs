@@ -198,12 +198,15 @@ namespace Lorvolin
             // Cleared before the load so the skill button and cooldown streams stop at once, even
             // if the new load never calls back.
             battleCharaController1 = null;
+            // The destroyed controller's attack never calls back, so its flag is cleared here too,
+            // also for an ID that loads nothing.
+            isPlayer1NormalAttackPlaying = false;
 
             // GameManagerにキャラのIDを格納している
             // BattleCharaMasterを取得
             int battleCharaId1 = GameManager.Instance.PlayerInfo.BattleCharaId1;
-            // If the ID changes again before the load callback fires, the earlier callback still
-            // instantiates with its own captured ID.
+            // If the ID changes again before the load callback fires, the earlier callback
+            // instantiates nothing.
             currentPlayerMaster1 = MasterDataManager.Instance.GetBattleCharaMasterById(battleCharaId1);
 
             // マスタに存在していれば
@@ -212,6 +215,7 @@ namespace Lorvolin
                 // リソースからバトルキャラのController情報を取得
                 ResourceLoader.LoadBattleCharaController(currentPlayerMaster1.ResourceName, pc =>
                 {
+                    if (battleCharaId1 != GameManager.Instance.PlayerInfo.BattleCharaId1) return;
                     // worldPositionStays false keeps the prefab's local pose relative to the
                     // holder.
                     battleCharaController1 = Instantiate(pc, charaHolder1Tr, false);
@@ -251,6 +255,8 @@ namespace Lorvolin
             charaHolder2Tr.gameObject.Children().Destroy();
             // Cleared before the load so the slot is seen as empty while loading.
             battleCharaController2 = null;
+            // Same as slot 1: the destroyed controller's attack never clears its flag.
+            isPlayer2NormalAttackPlaying = false;
 
             // GameManagerにキャラのIDを格納している
             // BattleCharaMasterを取得
@@ -263,6 +269,8 @@ namespace Lorvolin
                 // リソースからバトルキャラのController情報を取得
                 ResourceLoader.LoadBattleCharaController(currentPlayerMaster2.ResourceName, pc =>
                 {
+                    // Same as slot 1: a load overtaken by a later ID change instantiates nothing.
+                    if (battleCharaId2 != GameManager.Instance.PlayerInfo.BattleCharaId2) return;
                     battleCharaController2 = Instantiate(pc, charaHolder2Tr, false);
 
                     // シューティングにおいて有効なキャラ情報をセット
@@ -395,6 +403,10 @@ namespace Lorvolin
 
             // 画面上に表示しているキャラのIDに対応するバトルキャラ情報
             var charaData = SingletonClass<BattleModel>.Instance.GetCurrentBattleCharaData(number);
+
+            // The slot's character was removed or is still loading: the reservation is dropped,
+            // cooldown untouched.
+            if (charaData == null || charaController == null) return;
 
             // コピーショットカード対応
             // バトルキャラマスター情報

@@ -37,9 +37,11 @@ namespace Lorvolin
                     // scene is never left empty during loading.
                     ResourceLoader.LoadField(fieldMaster.ResourceName, o =>
                     {
+                        // A load that finishes after a later setting change is dropped, so the
+                        // field shown is always the current setting's.
+                        if (id != GameManager.Instance.SettingInfo.FieldId) return;
                         // 今までの子をGameObject自体を破棄する
                         fieldHolderTr.gameObject.Children().Destroy();
-                        // If loads finish out of order, the last callback to finish wins.
                         Instantiate(o, fieldHolderTr, false);
                     });
                 });

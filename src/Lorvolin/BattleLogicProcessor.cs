@@ -143,14 +143,14 @@ namespace Lorvolin
         public float GetAttackEffectDamageSupplementRate(BattleCharaData attackerCharaData, BattleCharaData shotSpellCardCharaData, BattleAttackType attackType, int enemyId)
         {
 
-            // 敵マスタデータが取れない場合、100（補正なし）を返す
+            // 敵マスタデータが取れない場合、1（補正なし）を返す
             var enemyMasterParam = MasterDataManager.Instance.GetEnemyMasterById(enemyId);
             // Without master data there is no species or element to compare against, so no matchup
             // is applied.
             if (enemyMasterParam == null)
             {
-                // This is returned as-is without the /100 that the other paths apply.
-                return 100f;
+                // A multiplier, as the other paths return after their /100.
+                return 1f;
             }
 
             // 補正値計算用の変数を用意
@@ -365,12 +365,12 @@ namespace Lorvolin
         {
             // Killer and power-up buffs add percentage points onto this base of 100.
             float supplementRate = 100f;
-            // 敵マスタデータが取れない場合、100（補正なし）を返す
+            // 敵マスタデータが取れない場合、1（補正なし）を返す
             var enemyMasterParam = MasterDataManager.Instance.GetEnemyMasterById(enemyId);
-            // Without master data the return value is 100, not 1, unlike the normal return below.
+            // Without master data no buff applies; the base of 100 gives a multiplier of 1.
             if (enemyMasterParam == null)
             {
-                return supplementRate;
+                return supplementRate / 100f;
             }
 
 

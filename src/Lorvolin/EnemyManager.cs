@@ -131,9 +131,9 @@ public class EnemyManager : MonoBehaviour {
       exp += ((exp * addAmount) / 100);
     }
 
-    // IsWithInExpUpTime is checked again inside the defeat callback, so the drop UI can show the
-    // bonus flag even when the bonus window ended after exp and gold were paid.
-    if (GameManager.Instance.PlayerInfo.IsWithInExpUpTime ()) {
+    // The bonus flag is read once, so the drop UI shows the same flag the payout used.
+    var isExpUp = GameManager.Instance.PlayerInfo.IsWithInExpUpTime ();
+    if (isExpUp) {
       exp *= Define.PRESENTBOX_BONUS_EFFECT_RATE;
       gold *= Define.PRESENTBOX_BONUS_EFFECT_RATE;
     }
@@ -147,7 +147,7 @@ public class EnemyManager : MonoBehaviour {
     if (currentEnemyEncountMaster.IsBoss) {
       //ボス
       crystal = Define.BOSS_DEFEAT_CRYSTAL_COUNT;
-      if (GameManager.Instance.PlayerInfo.IsWithInExpUpTime ()) {
+      if (isExpUp) {
         crystal *= Define.PRESENTBOX_BONUS_EFFECT_RATE;
       }
       GameManager.Instance.PlayerInfo.IncreaseCrystal (crystal);
@@ -165,7 +165,7 @@ public class EnemyManager : MonoBehaviour {
       SoundEffectManager.Instance.PlayEnemyDefeatedSound ();
 
       SingletonMonoBehaviour<BattleUIManager>.Instance.ShowEnemyDropUI(
-          exp, gold, crystal, GameManager.Instance.PlayerInfo.IsWithInExpUpTime ());
+          exp, gold, crystal, isExpUp);
 
       this.DelayTime (2.5f)
         .Subscribe (_ => {

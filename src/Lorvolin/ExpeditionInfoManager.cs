@@ -296,9 +296,9 @@ namespace Lorvolin
                     {
                         TimeSpan t = expeditingBattleCharaOwndata.ExpeditionEndDateTime - DateTime.Now;
                         ExpeditionMenuModel.Instance.ExpeditionRestTime.Value = t;
-                        // Only the millisecond part of the span is tested, so the finish fires
-                        // once the end time has passed by a fraction of a second.
-                        if (t.Milliseconds<0)
+                        // The whole span is tested, so the finish fires once the end time has
+                        // passed.
+                        if (t.TotalMilliseconds<0)
                         {
                             FinishExpedition();
                         }

@@ -89,10 +89,9 @@ namespace Lorvolin
         public EnemyEncountMaster.Param GetEnemyEncountMasterById(int id)
         {
             var count = enemyEncountMaster.param.Count;
-            // Ids wrap around the table size, but an id equal to the count is kept as is. With 10
-            // rows, id 10 stays 10, id 13 becomes 3, and id 20 becomes 0, which matches only if a
-            // row has id 0. This assumes ids run from 1 to the count.
-            var searchId = (id == count) ? count : id % count;
+            // Ids wrap around the table size from 1 to the count. With 10 rows, id 10 stays 10,
+            // id 13 becomes 3, and id 20 becomes 10. This assumes ids run from 1 to the count.
+            var searchId = (id - 1) % count + 1;
 
             return enemyEncountMaster.param.FirstOrDefault(x => x.Id == searchId);
         }

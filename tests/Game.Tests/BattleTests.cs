@@ -63,6 +63,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EmptyingASlotMidAttackWithItsSkillReservedLeavesTheQueueWorking()
+		{
+			StartBattle();
+			RunUntil(() => Model.GetCurrentCoolTime(1, BattleAttackType.Skill).Value <= 0 && Model.GetCurrentCoolTime(2, BattleAttackType.Skill).Value <= 0, 60);
+			// ハルの弾が飛んでいる間に一覧を開き、ショットを予約してからハルを外す
+			var haru = Object.FindObjectOfType<BattleCharaManager>().CharaHolder1Tr.GetChild(0);
+			int shots = haru.childCount;
+			RunUntil(() => haru.childCount > shots);
+			Click("charaButton");
+			RunUntil(() => !BattleCameraController.Instance.Is3DCameraEnabled);
+			Run(0.1f);
+			Click("skillButtonController1/button");
+			Click("battleCharaListButtonPrefab(Clone)[0]/sallyButton");
+			Run(0.1f);
+			Click("CharaListManager/closeButton");
+			RunUntil(() => BattleCameraController.Instance.Is3DCameraEnabled);
+
+			// 残ったナツのショットは予約すると発動する
+			Click("skillButtonController2/button");
+			RunUntil(() => GameManager.Instance.GetBattleCharaOwnDataById(2).Attack2UsedCount == 1);
+		}
+
+		[Fact]
 		public void PauseKeepsTheEnemyHpAndCooldownsForTheNextStart()
 		{
 			StartBattle();
@@ -93,6 +116,9 @@ namespace Game.Tests
 			Assert.Equal(haru.Attack2EffectAdvRate / 100f, logic.GetAttackEffectDamageSupplementRate(haru, haru, BattleAttackType.Skill, 1));
 			Assert.Equal(haru.Master.Attack2EffectDisAdvRate / 100f, logic.GetAttackEffectDamageSupplementRate(haru, haru, BattleAttackType.Skill, 6));
 			Assert.Equal(1f, logic.GetAttackEffectDamageSupplementRate(haru, haru, BattleAttackType.Skill, 5));
+			// マスタにない敵には補正なし
+			Assert.Equal(1f, logic.GetAttackEffectDamageSupplementRate(haru, haru, BattleAttackType.Skill, 99));
+			Assert.Equal(1f, logic.GetSupportCharaBuffDamageSupplementRate(haru, BattleAttackType.Skill, 99));
 
 			for (int seed = 0; seed < 40; seed++)
 			{
@@ -110,6 +136,7 @@ namespace Game.Tests
 			var player = GameManager.Instance.PlayerInfo;
 			int count = MasterDataManager.Instance.EnemyEncountMaster.param.Count;
 			Assert.Equal(1, MasterDataManager.Instance.GetEnemyEncountMasterById(count + 1).Id);
+			Assert.Equal(count, MasterDataManager.Instance.GetEnemyEncountMasterById(2 * count).Id);
 			player.BattlingEnemyEncountId = count;
 			player.GoOnToNextEnemy();
 			Assert.Equal(1, player.BattlingEnemyEncountId);

@@ -118,8 +118,8 @@ namespace Lorvolin.Master
             [SerializeField]
             int attendant2ReleaseItem3Quantity;
             /// <summary>
-            /// This array is serialized and may be null on a row built in code; SetData reads its
-            /// Length.
+            /// This array is serialized and may be null on a row built in code; SetData copies it
+            /// as null.
             /// </summary>
             [SerializeField]
             int[] expeditionAdvIds;
@@ -767,11 +767,10 @@ namespace Lorvolin.Master
                 this.attendant2ReleaseItem3Quantity = param.attendant2ReleaseItem3Quantity;
 
                 // The array gets its own copy, so later edits to the source row's elements do not
-                // reach this row. A null source array makes this throw.
-                this.expeditionAdvIds = new int[param.expeditionAdvIds.Length];
-                param.expeditionAdvIds.CopyTo(this.expeditionAdvIds, 0);
+                // reach this row. A null source array is copied as null.
+                this.expeditionAdvIds = param.expeditionAdvIds == null ? null : new int[param.expeditionAdvIds.Length];
+                param.expeditionAdvIds?.CopyTo(this.expeditionAdvIds, 0);
 
-                // The fields after the array are copied only if the array copy succeeds.
                 this.protectionType = param.protectionType;
                 this.cv = param.cv;
                 this.illust = param.illust;
