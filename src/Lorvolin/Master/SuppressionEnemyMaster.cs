@@ -142,11 +142,10 @@ namespace Lorvolin.Master
 				gimmickId1 = param.gimmickId1;
 				gimmickId2 = param.gimmickId2;
                 // Allocates a new array, so the two rows never share element storage. For a source
-                // of 3 elements the target gets its own 3-slot array. If the source array is null,
-                // the Length read throws. The fields already copied stay updated, and ValidSpecies
-                // and IsEnabled keep their old values.
-                validElements = new int[param.validElements.Length];
-                param.validElements.CopyTo(validElements, 0);
+                // of 3 elements the target gets its own 3-slot array. A null source array is copied
+                // as null.
+                validElements = param.validElements == null ? null : new int[param.validElements.Length];
+                param.validElements?.CopyTo(validElements, 0);
 				validSpecies = param.validSpecies;
 				isEnabled = param.isEnabled;
             }
