@@ -150,7 +150,7 @@ namespace Lorvolin.Master
             }
 
 			/// <summary>
-			/// Copies all sixteen fields by hand; a field left off this list keeps its old value in
+			/// Copies all seventeen fields by hand; a field left off this list keeps its old value in
 			/// the target row. A null argument throws.
 			/// </summary>
 			public virtual void SetData(Param param)

@@ -98,7 +98,7 @@ namespace Lorvolin.Master
                 get { return gimmickId2; }
             }
             /// <summary>
-            /// The only array column in these tables, and the only one SetData copies deeply.
+            /// The table's only array column, and the only one SetData copies deeply.
             /// </summary>
             [SerializeField]
             private int[] validElements;
