@@ -43,11 +43,11 @@ namespace Lorvolin
         /// <summary>
         /// Sets the button labels before delegating; the shorter overload leaves the prefab labels.
         /// </summary>
-        public void SetUp(string caption, string message, string yesButtonText, string noButtonText, System.Action onYesButtonClicked, bool raiseEventWhenYesButtonClicked = true)
+        public void SetUp(string caption, string message, string yesButtonText, string noButtonText, System.Action onYesButtonClicked, bool hideAutomatically = true)
         {
             okButtonText.text = yesButtonText;
             cancelButtonText.text = noButtonText;
-            SetUp(caption, message, onYesButtonClicked, raiseEventWhenYesButtonClicked);
+            SetUp(caption, message, onYesButtonClicked, hideAutomatically);
         }
     }
 }

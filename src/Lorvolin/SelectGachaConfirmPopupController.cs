@@ -98,7 +98,7 @@ namespace Lorvolin {
                                 onCharaSelected(charaId, charaType);
                                 Hide();
                             },
-                            raiseEventWhenYesButtonClicked: true);
+                            hideAutomatically: true);
                 });
 
                 // チケットが足りない場合はボタン無効
