@@ -83,9 +83,9 @@ namespace Lorvolin
                 {
                     // 0 means no battle character holds this support character; otherwise it is
                     // the id of the battle character it is attached to.
-                    var theOtherSlotBattleCharaId = GameManager.Instance.GetAttendingBattleCharaIdBySupportCharaId(supportCharaData.Master.Id);
+                    var attendingBattleCharaId = GameManager.Instance.GetAttendingBattleCharaIdBySupportCharaId(supportCharaData.Master.Id);
 
-                    if (theOtherSlotBattleCharaId == 0)
+                    if (attendingBattleCharaId == 0)
                     {
                         SetCharaId(true, supportCharaData.Id);
                         // キャラ情報画面を更新
@@ -94,7 +94,7 @@ namespace Lorvolin
                         SwitchSelectedSlotToEmpty();
                         AchievementManager.Instance.CheckSetSupportChara();
                     }
-                    else if (theOtherSlotBattleCharaId == battleCharaId)
+                    else if (attendingBattleCharaId == battleCharaId)
                     {
                         // Tapping a character already on this battle character clears whichever
                         // slot holds it: the focused slot if it matches, otherwise the other one.
