@@ -74,8 +74,8 @@ namespace Lorvolin
             
             // The price icon stays hidden until its sprite loads so an empty image never shows.
             this.priceIconImage.enabled = false;
-            ItemMaster.Param itemMaster1 = MasterDataManager.Instance.GetItemMasterById(this.exchangeProduct.RequiredItemId);
-            ResourceLoader.LoadItemInfo(itemMaster1.ResourceName, item =>
+            ItemMaster.Param requiredItemMaster = MasterDataManager.Instance.GetItemMasterById(this.exchangeProduct.RequiredItemId);
+            ResourceLoader.LoadItemInfo(requiredItemMaster.ResourceName, item =>
             {
                 this.priceIconImage.enabled = true;
                 this.priceIconImage.sprite = item.IconSprite;
