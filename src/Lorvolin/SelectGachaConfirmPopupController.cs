@@ -68,7 +68,7 @@ namespace Lorvolin {
                 characterIconController.SetUpAsAction(gacha.CharaId, (CharaType)gacha.CharaType, (charaId, charaType) => {
 
                     // 召喚するか確認
-                    var nameStr = string.Empty;
+                    var message = string.Empty;
                     var nicknameStr = string.Empty;
                     // Any other type leaves the nickname empty, so the prompt shows no name.
                     switch (charaType) {
@@ -83,13 +83,13 @@ namespace Lorvolin {
                             break;
                         }
                     }
-                    nameStr = string.Format("{0}を召喚しますか？", nicknameStr);
+                    message = string.Format("{0}を召喚しますか？", nicknameStr);
 
                     // Summoning needs a second confirmation; only Yes in that dialog calls back.
                     PopupManager.Instance.OKCancelPopupController
                         .SetUp(
                             caption: "選択召喚",
-                            message: nameStr,
+                            message: message,
                             yesButtonText: "召喚",
                             noButtonText: "やめる",
                             onYesButtonClicked: () =>
