@@ -477,7 +477,7 @@ namespace CommonLibrary
 		public void DecreaseItemQuantity(int id, int amount)
 		{
 			ItemOwnData itemOwnData = GetItemOwnDataById(id);
-			itemOwnData.DecreateQuantity(amount);
+			itemOwnData.DecreaseQuantity(amount);
 		}
 
 		/// <summary>

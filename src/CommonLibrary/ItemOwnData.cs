@@ -48,7 +48,7 @@ namespace CommonLibrary
         /// <summary>
         /// The quantity is floored at 0, so removing more than is held gives 0.
         /// </summary>
-        public void DecreateQuantity(int amount)
+        public void DecreaseQuantity(int amount)
         {
             Quantity -= amount;
             
