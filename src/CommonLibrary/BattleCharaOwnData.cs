@@ -381,7 +381,7 @@ namespace CommonLibrary
         /// Once the character is at the limit-break maximum, each further limit break gives one
         /// bonus item instead.
         /// </summary>
-        public void IncreateLimitBreakCount()
+        public void IncreaseLimitBreakCount()
         {
             if (LimitBreakCount < Define.MAX_BATTLECHARA_LIMITBREAK_COUNT)
             {

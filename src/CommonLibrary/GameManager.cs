@@ -522,7 +522,7 @@ namespace CommonLibrary
 			}
 			else
 			{
-				battleCharaOwnData.IncreateLimitBreakCount();
+				battleCharaOwnData.IncreaseLimitBreakCount();
 			}
 		}
 
@@ -539,7 +539,7 @@ namespace CommonLibrary
 			}
 			else
 			{
-				supportCharaOwnData.IncreateLimitBreakCount();
+				supportCharaOwnData.IncreaseLimitBreakCount();
 			}
 		}
 

@@ -87,7 +87,7 @@ namespace CommonLibrary
         /// When already at MAX_SUPPORTCHARA_LIMITBREAK_COUNT, each further limit break gives one
         /// bonus item instead.
         /// </summary>
-        public void IncreateLimitBreakCount()
+        public void IncreaseLimitBreakCount()
         {
             if (LimitBreakCount < Define.MAX_SUPPORTCHARA_LIMITBREAK_COUNT)
             {
