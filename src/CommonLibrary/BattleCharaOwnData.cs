@@ -410,7 +410,7 @@ namespace CommonLibrary
             }
         }
 
-        public void IncreateReviveCount()
+        public void IncreaseReviveCount()
         {
             if (ReviveCount < Define.MAX_REVIVE_COUNT)
             {

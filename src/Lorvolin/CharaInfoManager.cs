@@ -374,7 +374,7 @@ namespace Lorvolin
                         BattleCharaOwnData battleCharaOwnData = GameManager.Instance.GetBattleCharaOwnDataById(charaId);
                         // The revive count is stored in the owned data, and the panel is rebuilt
                         // from it just below.
-                        battleCharaOwnData.IncreateReviveCount();
+                        battleCharaOwnData.IncreaseReviveCount();
                         //キャラデータをアップデートする
                         battleCharaUI.UpdateInfo(new BattleCharaData(charaId));
                         //効果のエフェクト

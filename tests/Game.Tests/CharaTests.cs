@@ -310,7 +310,7 @@ namespace Game.Tests
 			Assert.Contains("lvText  \"Lv.1/50\"", Show());
 			Assert.NotNull(Object.FindObjectOfType<ReviveEffectController>());
 
-			while (haru.ReviveCount < Define.MAX_REVIVE_COUNT) haru.IncreateReviveCount();
+			while (haru.ReviveCount < Define.MAX_REVIVE_COUNT) haru.IncreaseReviveCount();
 			ClickAndWait("battleCharaReviveButton");
 			Assert.EndsWith("\"転生最大回数に達しています\"", OkMessage());
 		}
@@ -389,8 +389,8 @@ namespace Game.Tests
 
 			// 転生ごとに (REVIVE_REQUIRED_EXP_RATE - 1) 倍ずつ増える：Lv10 の 1000 が 2 回の転生で 2000
 			var natsu = Game.GetBattleCharaOwnDataById(2);
-			natsu.IncreateReviveCount();
-			natsu.IncreateReviveCount();
+			natsu.IncreaseReviveCount();
+			natsu.IncreaseReviveCount();
 			while (natsu.Lv < 10) natsu.LvUp();
 			ClickAndWait("battleCharaButton");
 			Assert.Contains(Row(1) + "lvGroup/lvUpCostText  \"2000\"", Show());

@@ -247,7 +247,7 @@ namespace Game.Tests
 			float perRoll = common.Sum(x => x.Percent) / 100f;
 			Assert.InRange(MeanVariable(), perRoll - 0.3f, perRoll + 0.3f);
 			// 転生1回で可変枠を2回振る
-			aki.IncreateReviveCount();
+			aki.IncreaseReviveCount();
 			Assert.InRange(MeanVariable(), 2 * perRoll - 0.4f, 2 * perRoll + 0.4f);
 			Assert.Equal(5, widest);
 		}
