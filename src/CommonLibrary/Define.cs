@@ -30,7 +30,7 @@ namespace CommonLibrary
 		public const int BACKUP_DATA_VERSION = 1;
 		/// <summary> 次のバックアップ・復元までの時間（時間） </summary>
 		public const int BACKUP_MIN_DURATION = 1;
-		public const int RESTORE_MIN_DURATIN = 24;
+		public const int RESTORE_MIN_DURATION = 24;
 		/// <summary> ユーザーコードとパスワードの長さと、使用する文字 </summary>
 		public const int BACKUP_USERCODE_LENGTH = 10;
 		public const int BACKUP_PASSWORD_LENGTH = 8;

@@ -211,7 +211,7 @@ namespace Lorvolin
                         {
                             long curTimeTicks = (long)snapshot.Child(this.RestoreDateTimeColumnName).Value;
                             var timeSpan = new System.DateTime(curTimeTicks);
-                            if (timeSpan.AddHours(Define.RESTORE_MIN_DURATIN) > System.DateTime.Now)
+                            if (timeSpan.AddHours(Define.RESTORE_MIN_DURATION) > System.DateTime.Now)
                             {
                                 onError.Invoke(FirebaseErrorType.RestoreInvalid);
                                 return;
