@@ -14,7 +14,7 @@ namespace CommonLibrary
         void Start () {
             float screenHeightRateOverWidth = (float)Screen.height / (float)Screen.width;
             // 1334 / 750 is about 1.779, the design aspect ratio.
-            float resolutionHeightRateOverWidth = (float)basicHeight / (float)basicWidth;
+            float resolutionHeightRateOverWidth = basicHeight / basicWidth;
 
             // もともと想定しているスクリーンのアスペクト比よりも縦に大きい場合
             if (screenHeightRateOverWidth > resolutionHeightRateOverWidth)
