@@ -14,13 +14,9 @@ namespace CommonLibrary
         {
             get
             {
-                var ret = false;
-
                 // Only the first touch's phase counts, so this is also true while other fingers
                 // are down; no touches gives false.
-                ret = 0 < Input.touchCount && Input.touches[0].phase == TouchPhase.Began;
-
-                return ret;
+                return 0 < Input.touchCount && Input.touches[0].phase == TouchPhase.Began;
             }
         }
 
@@ -31,11 +27,7 @@ namespace CommonLibrary
         {
             get
             {
-                var ret = false;
-
-                ret = 0 < Input.touchCount && Input.touches[0].phase == TouchPhase.Ended;
-
-                return ret;
+                return 0 < Input.touchCount && Input.touches[0].phase == TouchPhase.Ended;
             }
         }
 
@@ -82,11 +74,7 @@ namespace CommonLibrary
         {
             get
             {
-                var ret = false;
-
-                ret = Input.touchCount == 1;
-
-                return ret;
+                return Input.touchCount == 1;
             }
         }
 
@@ -97,11 +85,7 @@ namespace CommonLibrary
         {
             get
             {
-                var ret = false;
-
-                ret = Input.touchCount == 2;
-
-                return ret;
+                return Input.touchCount == 2;
             }
         }
     }
