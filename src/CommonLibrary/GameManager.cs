@@ -599,8 +599,7 @@ namespace CommonLibrary
 				case CharaType.SupportChara:
 					// Evolved support characters are never valid gacha targets. Battle characters
 					// always are.
-					SupportCharaData supportCharaData = new SupportCharaData(charaId);
-					return supportCharaData.IsEvolved;
+					return new SupportCharaData(charaId).IsEvolved;
 			}
 			return false;
 		}

@@ -568,9 +568,7 @@ namespace CommonLibrary
         /// </summary>
         public void SetExpUpTime(int minutes)
         {
-            var endTime = DateTime.Now.AddMinutes(minutes);
-
-            ExpUpEndTime = endTime.Ticks;
+            ExpUpEndTime = DateTime.Now.AddMinutes(minutes).Ticks;
         }
 
         public bool IsWithInExpUpTime()
