@@ -477,7 +477,7 @@ namespace CommonLibrary
 		public void DecreaseItemQuantity(int id, int amount)
 		{
 			ItemOwnData itemOwnData = GetItemOwnDataById(id);
-			itemOwnData.DecreateQuantity(amount);
+			itemOwnData.DecreaseQuantity(amount);
 		}
 
 		/// <summary>
@@ -522,7 +522,7 @@ namespace CommonLibrary
 			}
 			else
 			{
-				battleCharaOwnData.IncreateLimitBreakCount();
+				battleCharaOwnData.IncreaseLimitBreakCount();
 			}
 		}
 
@@ -539,7 +539,7 @@ namespace CommonLibrary
 			}
 			else
 			{
-				supportCharaOwnData.IncreateLimitBreakCount();
+				supportCharaOwnData.IncreaseLimitBreakCount();
 			}
 		}
 
@@ -599,8 +599,7 @@ namespace CommonLibrary
 				case CharaType.SupportChara:
 					// Evolved support characters are never valid gacha targets. Battle characters
 					// always are.
-					SupportCharaData supportCharaData = new SupportCharaData(charaId);
-					return supportCharaData.IsEvolved;
+					return new SupportCharaData(charaId).IsEvolved;
 			}
 			return false;
 		}
