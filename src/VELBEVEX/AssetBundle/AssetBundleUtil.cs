@@ -33,7 +33,7 @@ namespace VELBEVEX.AssetBundle
 		// リソース取得先を決める
 		private static string GetAssetBundleUrl()
 		{
-			var assetURL = (string)null;
+			string assetURL = null;
 
 			if (AssetBundleConfig.Instance != null) {
 				switch (AssetBundleConfig.LoadType) {

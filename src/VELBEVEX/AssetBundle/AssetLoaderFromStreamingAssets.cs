@@ -97,7 +97,7 @@ namespace VELBEVEX.AssetBundle
 
 		protected override void LoadBundle(CachedAssetBundleData cachedAssetData, Action<UnityEngine.AssetBundle> completedEvent, Action<AssetBundleException> errorEvent)
 		{
-			var path = AssetBundleUtil.PlatformBaseUrl.UrlCombine(cachedAssetData.GetFilename((assetBundleManifest)));
+			var path = AssetBundleUtil.PlatformBaseUrl.UrlCombine(cachedAssetData.GetFilename(assetBundleManifest));
 			var loadRequest = new WWW(path);
 			// Seconds with no change in progress; any change resets it, so only a stalled download
 			// times out, not a slow one.
