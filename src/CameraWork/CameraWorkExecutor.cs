@@ -334,8 +334,7 @@ namespace CameraWork
 
             this.TweenAsObservable(0f, 1f, cameraWork.Duration, cameraWork.EaseType, cameraWork.IsRealTime).Subscribe(f =>
             {
-                var fieldOfView = Mathf.Lerp(orgFov, finalFov, f);
-                mainCamera.fieldOfView = fieldOfView;
+                mainCamera.fieldOfView = Mathf.Lerp(orgFov, finalFov, f);
             },
             () =>
             {
@@ -375,8 +374,7 @@ namespace CameraWork
 
         private void ChangeTimeScale(CameraWork cameraWork)
         {
-            var timeScale = cameraWork.TimeScale;
-            Time.timeScale = timeScale;
+            Time.timeScale = cameraWork.TimeScale;
         }
 
         private void ChangeCameraFilterColor(CameraWork cameraWork)
