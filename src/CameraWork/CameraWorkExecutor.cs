@@ -235,15 +235,15 @@ namespace CameraWork
 
                 this.TweenAsObservable(0f, 1f, cameraWork.Duration, cameraWork.EaseType, cameraWork.IsRealTime).Subscribe(f =>
                 {
-                    var fromY = Mathf.Lerp(rotationValue.fromY, rotationValue.toY, f);
-                    var fromR = Mathf.Lerp(rotationValue.fromR, rotationValue.toR, f);
-                    var fromAngle = Mathf.Lerp(rotationValue.fromAngle, rotationValue.toAngle, f);
+                    var y = Mathf.Lerp(rotationValue.fromY, rotationValue.toY, f);
+                    var radius = Mathf.Lerp(rotationValue.fromR, rotationValue.toR, f);
+                    var angle = Mathf.Lerp(rotationValue.fromAngle, rotationValue.toAngle, f);
 
                     // 円弧座標
                     var pos = focusTr.position + Quaternion.LookRotation(focusTr.forward) * new Vector3(
-                        Mathf.Cos(fromAngle) * fromR,
-                        fromY,
-                        Mathf.Sin(fromAngle) * fromR);
+                        Mathf.Cos(angle) * radius,
+                        y,
+                        Mathf.Sin(angle) * radius);
                     ApplyCameraPos(cameraWork.ActionType, pos);
                 },
                 () =>
