@@ -366,7 +366,7 @@ namespace Sample
                 effectTestButton.OnClickAsObservableWithTime(0.5f)
                     .Subscribe(_ =>
                     {
-                        var handle = EffekseerSystem.PlayEffect(hitEffect, enemyTr.position);
+                        EffekseerSystem.PlayEffect(hitEffect, enemyTr.position);
                     });
             }
 
