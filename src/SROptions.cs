@@ -160,9 +160,9 @@ public class SROptions
         {
             // Only SkinnedMeshRenderer components are affected; other renderers keep their shadow
             // settings.
-            var meshRenders = scene.GetRootGameObjects().Descendants()
+            var meshRenderers = scene.GetRootGameObjects().Descendants()
                 .OfComponent<SkinnedMeshRenderer>();
-            foreach (var meshRenderer in meshRenders)
+            foreach (var meshRenderer in meshRenderers)
             {
                 meshRenderer.castShadows = false;
                 meshRenderer.receiveShadows = false;
