@@ -184,7 +184,7 @@ namespace CameraWork
         [SerializeField]
         private string textureName = default;
 
-        #region properites
+        #region properties
 
         /// <summary>
         /// trueであれば実行対象
