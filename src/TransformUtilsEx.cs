@@ -16,11 +16,11 @@ public class TransformUtilsEx
         /// fromPos
         var fromY = fromPos.y - pivotTr.position.y;
 
-        var tmpPivotPos = pivotTr.position;
-        tmpPivotPos.y = fromPos.y;
-        var fromR = Vector3.Distance(tmpPivotPos, fromPos);
+        var fromPivotPos = pivotTr.position;
+        fromPivotPos.y = fromPos.y;
+        var fromR = Vector3.Distance(fromPivotPos, fromPos);
 
-        var fromAngle = Vector3.Angle(pivotTr.right, (fromPos - tmpPivotPos).normalized);
+        var fromAngle = Vector3.Angle(pivotTr.right, (fromPos - fromPivotPos).normalized);
         if (!IsPosInFrontOfFocusTr(pivotTr, fromPos))
         {
             // Vector3.Angle only returns values from 0 to 180. Points behind the pivot are
@@ -31,11 +31,11 @@ public class TransformUtilsEx
         /// toPos
         var toY = toPos.y - pivotTr.position.y;
 
-        var tmpPivotPos2 = pivotTr.position;
-        tmpPivotPos2.y = toPos.y;
-        var toR = Vector3.Distance(tmpPivotPos2, toPos);
+        var toPivotPos = pivotTr.position;
+        toPivotPos.y = toPos.y;
+        var toR = Vector3.Distance(toPivotPos, toPos);
 
-        var toAngle = Vector3.Angle(pivotTr.right, (toPos - tmpPivotPos2).normalized);
+        var toAngle = Vector3.Angle(pivotTr.right, (toPos - toPivotPos).normalized);
         if (!IsPosInFrontOfFocusTr(pivotTr, toPos))
         {
             toAngle = 360 - toAngle;
