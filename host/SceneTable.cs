@@ -35,7 +35,7 @@ namespace Host
 			});
 			SceneManager.Prefab<GachaCharaImageController>(fx => { foreach (var name in new[] { "charaImageTr", "charaImageAdditiveTr" }) fx.transform.Find(name).gameObject.AddComponent<RawImage>(); });
 			SceneManager.Prefab<GachaManager>(GachaLayout);
-			SceneManager.Register("Boot", typeof(BootManageer));
+			SceneManager.Register("Boot", typeof(BootManager));
 			SceneManager.Register("Title", typeof(TitleManager));
 			SceneManager.Register("TutorialStart", typeof(TutorialStartManager));
 			SceneManager.Register("Battle", typeof(Camera), typeof(BattleManager), typeof(BattleCharaManager), typeof(EnemyManager),

@@ -10,7 +10,7 @@ namespace Lorvolin
     /// <summary>
     /// ブートシーン管理クラス
     /// </summary>
-    public class BootManageer : MonoBehaviour
+    public class BootManager : MonoBehaviour
     {
         /// <summary>
         /// The title transition waits for this animator to finish.
