@@ -226,7 +226,7 @@ namespace Lorvolin
             }
         }
 
-        public void CheckToToExpedition()
+        public void CheckGoToExpedition()
         {
             var achievedAchievementList = new List<AchievementData>();
 

@@ -267,7 +267,7 @@ namespace Lorvolin
                             // Rebuilds the screen in the on-expedition state, which destroys the
                             // character buttons and starts the countdown.
                             UpdateInfo();
-                            AchievementManager.Instance.CheckToToExpedition();
+                            AchievementManager.Instance.CheckGoToExpedition();
                         });
                     });
                 }
