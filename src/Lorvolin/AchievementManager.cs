@@ -62,9 +62,9 @@ namespace Lorvolin
         private void Initialize()
         {
             achievementList.Clear();
-            foreach (var achivementMaster in MasterDataManager.Instance.AchievementMaster.param)
+            foreach (var achievementMaster in MasterDataManager.Instance.AchievementMaster.param)
             {
-                achievementList.Add(new AchievementData(achivementMaster.Id));
+                achievementList.Add(new AchievementData(achievementMaster.Id));
             }
         }
 
