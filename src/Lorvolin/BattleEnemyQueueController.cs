@@ -88,7 +88,7 @@ namespace Lorvolin
             var nextEnemyEncountMaster = MasterDataManager.Instance.GetEnemyEncountMasterById(enemyEncountId + offset);
             var nextEnemy = new CurrentEnemyData(nextEnemyEncountMaster, nextLvMaster);
 
-            var speciesAndElementInfoCon = (EnemySpeciesAndElementInfoController)Instantiate(speciesAndElementInfoPrefab, enemyInfoHolderTr, false);
+            var speciesAndElementInfoCon = Instantiate(speciesAndElementInfoPrefab, enemyInfoHolderTr, false);
             speciesAndElementInfoCon.SetUp(nextEnemy, nextEnemyEncountMaster.IsBoss);
             var infoTr = speciesAndElementInfoCon.GetComponent<RectTransform>();
             // Offset 1 is placed at y 0, and each later row is one InfoHeight lower.
