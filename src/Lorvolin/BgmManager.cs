@@ -41,7 +41,7 @@ namespace Lorvolin
         /// <summary>
         /// BgmType 1 marks title music; every other type is reported as battle music.
         /// </summary>
-        public bool IsTitleBgm { get { return (this.Master.BgmType == 1); } }
+        public bool IsTitleBgm { get { return (this.Master.BgmType == Define.BGM_TYPE.TITLE); } }
 
         public string BgmTypeString { get { return IsTitleBgm ? "タイトル" : "バトル"; } }
     }
