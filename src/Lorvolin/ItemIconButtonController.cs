@@ -42,15 +42,15 @@ namespace Lorvolin
 		{
 			this.iconImage.sprite = icon;
 
-			string owenedQuantityStr = hasCount.ToString();
+			string ownedQuantityStr = hasCount.ToString();
 			// Quantities that fall short of the requirement are shown in red using rich-text color
 			// tags, for example "<color=red>1</color>/3".
 			bool isInvalid = hasCount < requiredCount;
 			if (isInvalid)
 			{
-				owenedQuantityStr = string.Format("<color=red>{0}</color>", hasCount);
+				ownedQuantityStr = string.Format("<color=red>{0}</color>", hasCount);
 			}
-			this.quantityText.text = string.Format("{0}/{1}", owenedQuantityStr, requiredCount);
+			this.quantityText.text = string.Format("{0}/{1}", ownedQuantityStr, requiredCount);
 
 			this.button.OnClickAsObservableWithTime(0.5f).Subscribe(_ =>
 			{
