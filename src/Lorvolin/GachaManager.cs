@@ -109,18 +109,18 @@ namespace Lorvolin
 			// 召喚ボタン
 			this.gachaButton.OnClickAsObservable().Subscribe(_ =>
 			{
-				int ownedCrystatlCount = GameManager.Instance.PlayerInfo.CrystalCount;
+				int ownedCrystalCount = GameManager.Instance.PlayerInfo.CrystalCount;
 				int requiredCrystalCount = Define.GACHA_CRYSTAL_COUNT;
 
 				// 召喚確認ポップアップ
-				PopupManager.Instance.GachaConfirmPopupController.SetUp(ownedCrystatlCount, requiredCrystalCount, () =>
+				PopupManager.Instance.GachaConfirmPopupController.SetUp(ownedCrystalCount, requiredCrystalCount, () =>
 				{
 					// 直前の召喚エフェクトを全て削除
 					this.gachaEffectHolderTr.gameObject.Children().Destroy();
 
 					// The crystal count was captured when the button was pressed, so a change made
 					// while the confirm popup was open is not seen by this check.
-					if (ownedCrystatlCount < requiredCrystalCount)
+					if (ownedCrystalCount < requiredCrystalCount)
 					{
 						// 幻想結晶が足りない
 						PopupManager.Instance.OKPopupController.SetUp("召喚", "幻想結晶が足りません");
@@ -198,13 +198,13 @@ namespace Lorvolin
 			// 連続召喚ボタン
 			this.gachaConsecutiveButton.OnClickAsObservableWithTime(0.5f).Subscribe(_ =>
 			{
-				int ownedCrystatlCount = GameManager.Instance.PlayerInfo.CrystalCount;
+				int ownedCrystalCount = GameManager.Instance.PlayerInfo.CrystalCount;
 				// The ten-summon costs exactly ten single summons, with no discount, for example
 				// 10 × GACHA_CRYSTAL_COUNT.
 				int requiredCrystalCount = Define.GACHA_CRYSTAL_COUNT * 10;
 
 				// 連続召喚確認ポップアップ
-				PopupManager.Instance.GachaConsecutiveConfirmPopupController.SetUp(ownedCrystatlCount, requiredCrystalCount, () =>
+				PopupManager.Instance.GachaConsecutiveConfirmPopupController.SetUp(ownedCrystalCount, requiredCrystalCount, () =>
 				{
 					// 直前の召喚エフェクトを全て削除
 					this.gachaEffectHolderTr.gameObject.Children().Destroy();
@@ -215,7 +215,7 @@ namespace Lorvolin
 					// Unlike the single summon, the result panel is hidden even when crystals are
 					// short, and the buttons are never locked because no effect waits on a
 					// callback.
-					if (ownedCrystatlCount < requiredCrystalCount)
+					if (ownedCrystalCount < requiredCrystalCount)
 					{
 						// 幻想結晶が足りない
 						PopupManager.Instance.OKPopupController.SetUp("召喚", "幻想結晶が足りません");
