@@ -182,16 +182,16 @@ namespace Lorvolin
             switch(bonusType)
             {
                 case BonusType.PresentBox:
-                    presentBoxTr = (Transform)Instantiate(presentBoxPrefabTr, presentBoxHolderTr, false);
+                    presentBoxTr = Instantiate(presentBoxPrefabTr, presentBoxHolderTr, false);
                     break;
                 case BonusType.Crystal:
-                    presentBoxTr = (Transform)Instantiate(crystalPrefabTr, presentBoxHolderTr, false);
+                    presentBoxTr = Instantiate(crystalPrefabTr, presentBoxHolderTr, false);
                     break;
                 case BonusType.Coin:
-                    presentBoxTr = (Transform)Instantiate(coinPrefabTr, presentBoxHolderTr, false);
+                    presentBoxTr = Instantiate(coinPrefabTr, presentBoxHolderTr, false);
                     break;
                 case BonusType.SkillPotion:
-                    presentBoxTr = (Transform)Instantiate(potionPrefabTr, presentBoxHolderTr, false);
+                    presentBoxTr = Instantiate(potionPrefabTr, presentBoxHolderTr, false);
                     break;
             }
 
