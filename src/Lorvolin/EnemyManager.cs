@@ -222,9 +222,9 @@ public class EnemyManager : MonoBehaviour {
 
   //鎮圧
   private void setSuppressionEnemyData () {
-    var enemyEncountId = SingletonClass<SuppressionBattleModel>.Instance.SuppressionEnemyData.EnemyMaster.Id;
+    var enemyId = SingletonClass<SuppressionBattleModel>.Instance.SuppressionEnemyData.EnemyMaster.Id;
     var hp = SingletonClass<SuppressionBattleModel>.Instance.SuppressionEnemyData.SuppressionEnemyMaster.Hp;
-    SingletonClass<BattleModel>.Instance.SetSuppressionCurrentEnemyData (enemyEncountId, hp);
+    SingletonClass<BattleModel>.Instance.SetSuppressionCurrentEnemyData (enemyId, hp);
     // Escaping from the header skips rewards and goes straight back to normal battle.
     SuppressionHeaderManager.Instance.OnEscaped = MoveToNormalBattle;
   }
