@@ -124,8 +124,8 @@ namespace Lorvolin
             GameManager.Instance.PlayerInfo.SetShopRefreshTime();
             // Shuffles normal product ids by random Guid ordering and keeps SHOP_PRODUCT_COUNT of
             // them; fewer masters yield a shorter list.
-            var masterList = MasterDataManager.Instance.ShopProductMaster.param.Where(x => x.ShopType == (int)ShopType.Normal).Select(x => x.Id).OrderBy(i => System.Guid.NewGuid()).Take(Define.SHOP_PRODUCT_COUNT).ToList();
-            GameManager.Instance.PlayerInfo.SetPurchasableProductIdList(masterList);
+            var productIdList = MasterDataManager.Instance.ShopProductMaster.param.Where(x => x.ShopType == (int)ShopType.Normal).Select(x => x.Id).OrderBy(i => System.Guid.NewGuid()).Take(Define.SHOP_PRODUCT_COUNT).ToList();
+            GameManager.Instance.PlayerInfo.SetPurchasableProductIdList(productIdList);
         }
 
         void UpdateShopProductList(ShopType shopType)
