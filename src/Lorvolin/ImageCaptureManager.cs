@@ -182,11 +182,11 @@ namespace Lorvolin
                 mergedTexture[i] = merged;
 			}
 
-			Texture2D complateTexture2d = new Texture2D(baseTexture.width, baseTexture.height, TextureFormat.ARGB32, false);
-			complateTexture2d.SetPixels (mergedTexture);
-			complateTexture2d.Apply ();
+			Texture2D completeTexture2d = new Texture2D(baseTexture.width, baseTexture.height, TextureFormat.ARGB32, false);
+			completeTexture2d.SetPixels (mergedTexture);
+			completeTexture2d.Apply ();
 
-			return complateTexture2d;
+			return completeTexture2d;
 		}
 	}
 }
