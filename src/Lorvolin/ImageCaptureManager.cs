@@ -83,10 +83,7 @@ namespace Lorvolin
 		/// <param name="onError">失敗時のデリゲート.</param>
 		public void SaveTexture2D(string imageName, Texture2D screenshot, Action<string> onCompleted, Action onError)
 		{
-			string image = string.Empty;
-			image = imageName;
-
-			StartCoroutine (CaptureImageAndSave (image, screenshot, onCompleted, onError));
+			StartCoroutine (CaptureImageAndSave (imageName, screenshot, onCompleted, onError));
 		}
 
         /// <summary>
@@ -99,9 +96,7 @@ namespace Lorvolin
         /// <returns>Coroutine</returns>
         private IEnumerator CaptureImageAndSave(string imageName, Texture2D screenshot, Action<string> onCompleted, Action onError)
         {
-            string imagePath = imageName;
-
-            imagePath = Path.Combine(Application.persistentDataPath, imageName);
+            string imagePath = Path.Combine(Application.persistentDataPath, imageName);
 
             bool isErrorOccured = false;
 
@@ -148,9 +143,7 @@ namespace Lorvolin
 		/// <param name="fileName">File name.</param>
 		private string SaveTexture2DToFile(Texture2D texture, string fileName)
         {
-			string path = fileName;
-
-			path = Path.Combine(Application.persistentDataPath, fileName);
+			string path = Path.Combine(Application.persistentDataPath, fileName);
             var bytes = texture.EncodeToPNG();
 	        File.WriteAllBytes(path, bytes);
             return path;
