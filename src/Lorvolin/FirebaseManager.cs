@@ -210,8 +210,8 @@ namespace Lorvolin
                         if (snapshot.HasChild(this.RestoreDateTimeColumnName))
                         {
                             long curTimeTicks = (long)snapshot.Child(this.RestoreDateTimeColumnName).Value;
-                            var timeSpan = new System.DateTime(curTimeTicks);
-                            if (timeSpan.AddHours(Define.RESTORE_MIN_DURATIN) > System.DateTime.Now)
+                            var lastRestoreDateTime = new System.DateTime(curTimeTicks);
+                            if (lastRestoreDateTime.AddHours(Define.RESTORE_MIN_DURATIN) > System.DateTime.Now)
                             {
                                 onError.Invoke(FirebaseErrorType.RestoreInvalid);
                                 return;
