@@ -131,13 +131,12 @@ namespace Lorvolin
 
 
 
-            ExpeditionResultData expeditionResultData = new ExpeditionResultData()
+            return new ExpeditionResultData()
             {
                 ResultType = resultType,
                 GottenItemList = gottenItemList,
                 DebugString = builder.ToString()
             };
-            return expeditionResultData;
         }
     }
 }
