@@ -9,7 +9,7 @@ namespace Lorvolin
     public class GachaConsecutiveResultPopupController : PopupControllerBase
     {
         [SerializeField]
-        GachaResultCharactorIconController characterIconPrefab;
+        GachaResultCharacterIconController characterIconPrefab;
         [SerializeField]
         RectTransform charaIconHolderTr;
 

@@ -10,7 +10,7 @@ namespace Lorvolin
 	/// Icon used in the ten-summon result list, marking each entry as new, max-level up or
 	/// max-bonus.
 	/// </summary>
-	public class GachaResultCharactorIconController : CharacterIconController
+	public class GachaResultCharacterIconController : CharacterIconController
 	{
 		[SerializeField]
 		private Text newText = null;
