@@ -55,7 +55,7 @@ namespace Lorvolin
                 .Subscribe(r =>
                 {
                     // RestTime is treated as seconds; for example, 3725 is shown as 01:02:05.
-                    restTimeText.text = TimeSpan.FromSeconds(r).ToString(); ;
+                    restTimeText.text = TimeSpan.FromSeconds(r).ToString();
                 });
 
             // アイテム使用ボタンイベント
